@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyOnAwake : MonoBehaviour
+{
+	// Use this for initialization
+	void Start() {
+		DestroyImmediate(gameObject);
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MCP : MonoSingleton<MCP> {
+
+    public override void Init()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Preloader : MonoSingleton<Preloader>
+{
+	public Preloader() : base()
+	{}
+}
