@@ -365,7 +365,7 @@ public class ElectionPage : Page {
 			if(specOpinion != null) {
 				message = "Unknown";
 			} else {
-				XMLNode node = MonoSingleton<GuiTextManager>.instance.GetOpinionNode(person.mostExtremeOpinion, person.mostExtremeOpinionValue);
+				XMLNode node = MonoSingleton<GuiTextManager>.instance.GetOpinionNode(person.mostExtremeOpinion, person.mostExtremeOpinionValue, person.GetImportanceOfAttribute(person.mostExtremeOpinion));
 				message = MonoSingleton<GuiTextManager>.instance.GetElectionOpinionBody(node);
 			}
 			

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using SimpleJSON;
+using COVERAGE_STATES = CoverageSign.COVERAGE_STATES;
 
 [RequireComponent(typeof(Deteriorater))]
 [RequireComponent(typeof(BuildingTints))]

@@ -402,7 +402,7 @@ public class TutorialPopup : Popup
 		string path			= pers.characterPath;
 		
 		// Special case - Anne
-		if (pers.type == Personality.TYPE.ANNE) path = AnnePersonality.GetCharacterPath();
+		if (pers.type == PERSONALITY_TYPE.ANNE) path = AnnePersonality.GetCharacterPath();
 		
 		string[] arr		= path.Split (new string[] { "Resources/" }, System.StringSplitOptions.None);
 		string nPath		= arr[1];

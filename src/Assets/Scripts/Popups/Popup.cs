@@ -17,6 +17,11 @@ public class Popup : MonoBehaviour
 	protected const int TITLE_BODY_BUFFER = 40;
 	protected const int BODY_HEIGHT_PER_LINE = 40;
 	protected const int BTN_HEIGHT = 72;
+	protected const int IMAGE_BUFFER_BOTTOM = BG_IMAGE_BUFFER;
+	protected const int DEFAULT_TOP_HEIGHT = BG_TOP_BTM_BUFFER;
+	protected const int BODY_TITLE_BUFFER = TITLE_BODY_BUFFER;
+	protected const int BUTTON_HEIGHT = BTN_HEIGHT;
+	protected const int BUTTON_BUTTOM_BUFFER = 60;
 	 
 	protected Transform _elements = null;
 	protected tk2dSprite _image = null;

@@ -412,8 +412,8 @@ public class BuildingManager : MonoSingleton<BuildingManager>
 		string plotName = (string) node["BuildingManager"]["Building"][index]["plotName"];
 		
 		if (plotName == START_BUILDING_NAME) {			//Start Building exception because it is not named like the other plots
-			Building building = buildingObject.transform.Find("Period 1/"+plotName).GetComponent<Building>();
-			building.LoadGameValues(node, index);
+			Building startBuilding = buildingObject.transform.Find("Period 1/"+plotName).GetComponent<Building>();
+			startBuilding.LoadGameValues(node, index);
 			return;
 		}
 

@@ -176,17 +176,17 @@ public class IncidentManipulationManager
 
 		if (id == "ARRANGE_AID_CONCERT")
 		{
-			MonoSingleton<HappinessManager>.instance.SetGeneralHappiness(UnityEngine.Random.Range(0.05f, 0.1f));
+			MonoSingleton<HappinessManager>.instance.SetGeneralHappiness(UnityEngine.Random.Range(0.05f, 0.1f), -1);
 			updatedHappiness = true;
 		}
 		else if (id == "ARRANGE_AID_CONCERT_1")
 		{
-			MonoSingleton<BuildingConfig>.instance.SetDeteriorateChange(BUILDING_TYPE.RECYCLE, UnityEngine.Random.Range(-0.4f, -0.6f));
+			MonoSingleton<BuildingConfig>.instance.SetDeteriorateChange(BUILDING_TYPE.RECYCLE, UnityEngine.Random.Range(-0.4f, -0.6f), -1);
 			updatedHappiness = true;
 		}
 		else if (id == "ARRANGE_AID_CONCERT_2")
 		{
-			MonoSingleton<HappinessManager>.instance.SetGeneralHappiness(UnityEngine.Random.Range(-0.05f, -0.1f));
+			MonoSingleton<HappinessManager>.instance.SetGeneralHappiness(UnityEngine.Random.Range(-0.05f, -0.1f), -1);
 			updatedHappiness = true;
 		}
 		else if (id == "ARRANGE_AID_CONCERT_3")
@@ -212,7 +212,7 @@ public class IncidentManipulationManager
 		{
 			if (optionIndex == 1)
 			{
-				MonoSingleton<BuildingConfig>.instance.SetDeteriorateChange(BUILDING_TYPE.RECYCLE, UnityEngine.Random.Range(-0.4f, -0.6f));
+				MonoSingleton<BuildingConfig>.instance.SetDeteriorateChange(BUILDING_TYPE.RECYCLE, UnityEngine.Random.Range(-0.4f, -0.6f), -1);
 				MonoSingleton<PeopleManager>.instance.UpdatePersonGeneralHappiness(PERSONALITY_TYPE.ENVIRONMENTALIST, UnityEngine.Random.Range(-0.05f, -0.15f));
 				MonoSingleton<PeopleManager>.instance.UpdateGeneralHappiness(0.03f, 0.08f, 0.8f, new PERSONALITY_TYPE[] { PERSONALITY_TYPE.ENVIRONMENTALIST });
 				MonoSingleton<BuildingConfig>.instance.SetCoverageChange(BUILDING_TYPE.BUSINESS, UnityEngine.Random.Range(0.03f, 0.06f));
@@ -245,13 +245,13 @@ public class IncidentManipulationManager
 		else if (id == "CAMPAING_PHOTO")
 		{
 			MonoSingleton<PeopleManager>.instance.UpdateGeneralHappiness(0.02f, 0.05f, 0.85f);
-			MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.01f, 0.03f));
+			MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.01f, 0.03f), -1);
 			updatedHappiness = true;
 		}
 		else if (id == "CAMPAING_PHOTO_1")
 		{
 			MonoSingleton<PeopleManager>.instance.UpdateGeneralHappiness(-0.02f, -0.05f, 0.85f);
-			MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.01f, 0.03f));
+			MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.01f, 0.03f), -1);
 			updatedHappiness = true;
 		}
 		else if (id == "CELEBRITY_CONCERT")
@@ -303,11 +303,11 @@ public class IncidentManipulationManager
 		{
 			if (optionIndex == 1 || optionIndex == 2)
 			{
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.02f, -0.06f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.02f, -0.06f), -1);
 			}
 			else if (optionIndex == 3)
 			{
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.02f, 0.06f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.02f, 0.06f), -1);
 			}
 
 			updatedHappiness = true;
@@ -317,11 +317,11 @@ public class IncidentManipulationManager
 			if (optionIndex == 1)
 			{
 				MonoSingleton<PeopleManager>.instance.UpdateGeneralHappiness(-0.01f, -0.04f, 0.5f);
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.02f, -0.06f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.02f, -0.06f), -1);
 			}
 			else if (optionIndex == 2)
 			{
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.07f, 0.15f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.07f, 0.15f), -1);
 			}
 
 			updatedHappiness = true;
@@ -331,15 +331,15 @@ public class IncidentManipulationManager
 			if (optionIndex == 1)
 			{
 				MonoSingleton<PeopleManager>.instance.UpdateGeneralHappiness(-0.01f, -0.04f, 0.5f);
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.08f, -0.2f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.08f, -0.2f), -1);
 			}
 			else if (optionIndex == 2)
 			{
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.03f, -0.07f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.03f, -0.07f), -1);
 			}
 			else if (optionIndex == 3)
 			{
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.1f, 0.2f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.1f, 0.2f), -1);
 			}
 
 			updatedHappiness = true;
@@ -348,15 +348,15 @@ public class IncidentManipulationManager
 		{
 			if (optionIndex == 1)
 			{
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0f, -0.02f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0f, -0.02f), -1);
 			}
 			else if (optionIndex == 2)
 			{
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.03f, -0.06f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.03f, -0.06f), -1);
 			}
 			else if (optionIndex == 3)
 			{
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.07f, -0.1f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.07f, -0.1f), -1);
 			}
 
 			updatedHappiness = true;
@@ -443,7 +443,7 @@ public class IncidentManipulationManager
 		{
 			if (optionIndex == 2)
 			{
-				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.07f, -0.1f));
+				MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(-0.07f, -0.1f), -1);
 				updatedHappiness = true;
 			}
 		}
@@ -625,7 +625,7 @@ public class IncidentManipulationManager
 		else if (id == "PAINT_NAV_2")
 		{
 			MonoSingleton<PeopleManager>.instance.UpdateGeneralHappiness(-0.03f, -0.09f, 0.5f);
-			MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.04f, 0.08f));
+			MonoSingleton<GameManager>.instance.SetSvartJobsChange(UnityEngine.Random.Range(0.04f, 0.08f), -1);
 			updatedHappiness = true;
 		}
 		else if (id == "PHONE_LAUNCH")

@@ -1,0 +1,5 @@
+public enum ADVISOR_TYPE
+{
+	BUDGET,
+	POPULARITY
+}

@@ -1,0 +1,5 @@
+public enum GENDER
+{
+	MALE,
+	FEMALE
+}

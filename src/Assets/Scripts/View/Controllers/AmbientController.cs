@@ -1,0 +1,4 @@
+// The city's ambient sound.
+public class AmbientController : LoopingSoundController<AmbientController>
+{
+}

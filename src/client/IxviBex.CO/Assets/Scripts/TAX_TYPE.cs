@@ -1,0 +1,6 @@
+public enum TAX_TYPE
+{
+	INCOME,
+	BUSINESS,
+	MVA
+}

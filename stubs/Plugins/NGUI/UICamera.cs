@@ -1,0 +1,44 @@
+// Stand-in for NGUI's UICamera: delivers the host's clicks to a GameObject as NGUI does and keeps the current camera, the last hit,
+// the hovered and the selected object.
+using UnityEngine;
+
+public class UICamera : MonoBehaviour {
+	public static Camera currentCamera;
+	public static RaycastHit lastHit;
+	static GameObject hovered, selected;
+
+	// The selection change tells the old object OnSelect(false) and the new one OnSelect(true).
+	public static GameObject selectedObject {
+		get { return selected; }
+		set {
+			if (selected == value) return;
+			Notify(selected, "OnSelect", false);
+			selected = value;
+			Notify(selected, "OnSelect", true);
+		}
+	}
+
+	public static bool IsHighlighted(GameObject go) { return hovered == go; }
+
+	// Stand-in only: a mouse click on go (a ray hits no inactive object and no disabled collider).
+	public static void Click(GameObject go) {
+		Collider collider = go.GetComponent<Collider>();
+		if (!go.activeInHierarchy || !collider.enabled) {
+			Debug.Log("UICamera: " + Engine.PathOf(go) + " can't be clicked (inactive or collider disabled)");
+			return;
+		}
+		currentCamera = Camera.main;
+		lastHit = new RaycastHit { point = go.transform.position, collider = collider };
+		if (hovered != go) Notify(hovered, "OnHover", false);
+		hovered = go;
+		Notify(go, "OnHover", true);
+		Notify(go, "OnPress", true);
+		Notify(go, "OnPress", false);
+		Notify(go, "OnClick", null);
+		selectedObject = go;
+	}
+
+	static void Notify(GameObject go, string message, object arg) {
+		if (go != null && go.activeInHierarchy) go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+	}
+}

@@ -1,0 +1,37 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game as the host does, on a fresh engine and a fresh save folder.
+public static class Game
+{
+	public static void Start()
+	{
+		Engine.Reset();
+		Engine.PersistentDataPath = Directory.CreateTempSubdirectory("valg").FullName;
+		Scenes.Start();
+	}
+
+	// Restarts the host's process as a player would: the same save folder, a new engine.
+	public static void Restart()
+	{
+		string saves = Engine.PersistentDataPath;
+		Engine.Reset();
+		Engine.PersistentDataPath = saves;
+		Scenes.Start();
+	}
+
+	public static void Run(params string[] commands)
+	{
+		foreach (string command in commands) {
+			Program.Run(command);
+		}
+	}
+
+	public static string Screen()
+	{
+		return string.Join("\n", Scenes.Screen());
+	}
+}
