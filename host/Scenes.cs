@@ -4,7 +4,7 @@ using UnityEngine;
 
 // The scenes' part that Unity's scene files play: each scene's root objects, with the components and
 // inspector values the scripts need, and the prefabs whose root the scripts ask for by a base class.
-public static class Scenes
+public static partial class Scenes
 {
 	public const string FIRST_SCENE = "Persistent";
 
@@ -12,6 +12,10 @@ public static class Scenes
 	public static void Start()
 	{
 		Engine.BuildScene = Build;
+		foreach (Type popup in new[] { typeof(AdjustSumPopup), typeof(DilemmaPopup), typeof(UltimatumPopup), typeof(NewsPopup),
+			typeof(TutorialPopup), typeof(InfoPopup), typeof(QuizPopup), typeof(QuitPopup) }) {
+			Engine.PrefabRoots["Prefabs/Popups/" + System.Text.RegularExpressions.Regex.Replace(popup.Name, "(?<=.)Popup", " Popup")] = popup;
+		}
 		Application.LoadLevel(FIRST_SCENE);
 		Engine.Frame();
 	}
@@ -57,6 +61,11 @@ public static class Scenes
 		Text(preloader.transform, "Graphics Car/Title", "general.loading");
 		preloader.transform.Find("Graphics Standard").gameObject.AddComponent<StandardPreloader>();
 		preloader.transform.Find("Graphics Car").gameObject.AddComponent<CarPreloader>();
+		Path(preloader.transform, "Graphics Car/Car Path In", new Vector3(-700, 0, 0), Vector3.zero);
+		Path(preloader.transform, "Graphics Car/Car Path Out", Vector3.zero, new Vector3(700, 0, 0));
+		Child(preloader.transform, "Graphics Car/Objects/Tree").AddComponent<ObjectAnimation>();
+		Child(preloader.transform, "Graphics Car/Objects/House").AddComponent<ObjectAnimation>();
+		Path(preloader.transform, "Graphics Car/Preloader Car Object", new Vector3(700, 0, 0), new Vector3(-700, 0, 0));
 
 		GameObject save = Prefab("Prefabs/Persistent/SaveGameManager", typeof(SaveGameManager));
 		save.GetComponent<SaveGameManager>().firstScene = "Choose";
@@ -127,15 +136,6 @@ public static class Scenes
 	}
 
 	/*************************
-	* City
-	*************************/
-
-	private static void BuildCity()
-	{
-		Gui();
-	}
-
-	/*************************
 	* Helpers
 	*************************/
 
@@ -145,11 +145,19 @@ public static class Scenes
 		return root.transform.Find("GUI");
 	}
 
-	// A prefab (kept outside the scenes) whose root carries the given class.
-	private static GameObject Prefab(string path, Type root)
+	private static readonly Dictionary<string, GameObject> described = new Dictionary<string, GameObject>();
+
+	// A prefab (kept outside the scenes) whose root carries the given class; parts describes it once.
+	private static GameObject Prefab(string path, Type root, Action<GameObject> parts = null)
 	{
 		Engine.PrefabRoots[path] = root;
-		return (GameObject)Resources.Load(path);
+		GameObject prefab = (GameObject)Resources.Load(path);
+		GameObject last;
+		if (parts != null && (!described.TryGetValue(path, out last) || last != prefab)) {
+			described[path] = prefab;
+			parts(prefab);
+		}
+		return prefab;
 	}
 
 	private static GameObject Child(Transform parent, string path)
@@ -168,6 +176,14 @@ public static class Scenes
 	private static void Sprite(Transform parent, string path, string sprite)
 	{
 		Child(parent, path).AddComponent<tk2dSprite>().SetSprite(sprite);
+	}
+
+	private static void Path(Transform parent, string path, params Vector3[] nodes)
+	{
+		GameObject go = Child(parent, path);
+		iTweenPath tweenPath = go.AddComponent<iTweenPath>();
+		tweenPath.pathName = go.name;
+		tweenPath.nodes.AddRange(nodes);
 	}
 
 	// A button as the scenes wire them: a collider and a message to its target (itself if none).

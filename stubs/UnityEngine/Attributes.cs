@@ -27,4 +27,5 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.SocialPlatforms {
+	public interface ISocialPlatform {}	// the namespace's one type: QuizPopup names the namespace only
 }

@@ -47,7 +47,7 @@ namespace UnityEngine {
 				foreach (Component c in g.components) c.destroyed = true;
 			}
 			objects.Clear(); toDestroy.Clear(); coroutines.Clear(); invokes.Clear(); levels.Clear(); prefabs.Clear();
-			time = 0;
+			time = 0; frameCount = 0;
 			HasQuit = false; pendingLevel = null; loadedLevelName = "";
 			Input.Clear();
 			PlayerPrefs.Clear();
@@ -85,6 +85,11 @@ namespace UnityEngine {
 		}
 
 		public static void PressKey(KeyCode k) { Input.Press(k); }
+
+		// The scene describes these objects whole, children and components: no stand-in is made on them.
+		public static void Complete(params GameObject[] list) {
+			foreach (GameObject g in list) g.complete = true;
+		}
 
 		public static string PathOf(GameObject go) {
 			string path = "";
@@ -187,6 +192,7 @@ namespace UnityEngine {
 			GameObject g = new GameObject(src.name);
 			made.Add(g);
 			g.activeSelfValue = src.activeSelfValue;
+			g.complete = src.complete;
 			map[src] = g;
 			map[src.transform] = g.transform;
 			g.transform.Attach(parent);
@@ -209,6 +215,20 @@ namespace UnityEngine {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false);
 					if (serialized && !f.IsInitOnly && Serializable(f.FieldType)) f.SetValue(dst, CopyValue(f.GetValue(src), map));
+				}
+		}
+
+		// As Unity's serializer leaves them: a serialized array, list, string or [Serializable] class is there, never null;
+		// a material or sound the scene would name is a blank placeholder.
+		internal static void Deserialize(Component c) {
+			for (Type t = c.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false);
+					if (!serialized || f.IsInitOnly || f.GetValue(c) != null || !Serializable(f.FieldType)) continue;
+					if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+					else if (f.FieldType == typeof(string)) f.SetValue(c, "");
+					else if (f.FieldType == typeof(Material) || f.FieldType == typeof(AudioClip)) f.SetValue(c, Activator.CreateInstance(f.FieldType, true));
+					else if (!typeof(Object).IsAssignableFrom(f.FieldType)) f.SetValue(c, Activator.CreateInstance(f.FieldType));
 				}
 		}
 
@@ -418,6 +438,7 @@ namespace UnityEngine {
 				building = false;
 			}
 			AwakenAll(objects.FindAll(g => !before.Contains(g)));
+			if (frameCount == 0) return;	// the first scene gets no OnLevelWasLoaded
 			foreach (MonoBehaviour mb in Behaviours())
 				if (mb.gameObject.activeInHierarchy && !mb.destroyed) Send(mb, "OnLevelWasLoaded", levels.IndexOf(name), true);
 		}

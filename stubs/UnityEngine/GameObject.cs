@@ -6,6 +6,7 @@ namespace UnityEngine {
 	public sealed class GameObject : Object {
 		internal List<Component> components = new List<Component>();
 		internal bool activeSelfValue = true;
+		internal bool complete;   // described whole by the host's scene: Find and GetComponent make nothing on it
 		internal bool isPrefab;   // root of a Resources prefab: outside any scene, never active
 		internal bool keepOnLoad; // DontDestroyOnLoad
 		Transform _transform;
@@ -43,6 +44,7 @@ namespace UnityEngine {
 				if (r.m_Type0 != null && FindComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
+			Engine.Deserialize(c);
 			components.Add(c);
 			if (activeInHierarchy) Engine.Awaken(c);
 			return c;
@@ -54,10 +56,11 @@ namespace UnityEngine {
 			return null;
 		}
 
-		// Stands in for the scene's or prefab's component: where none is there and the type is concrete, one is added.
+		// Stands in for the scene's or prefab's component: where none is there and the type is concrete, one is added,
+		// but for an object that the host's scene describes whole (Engine.Complete).
 		public Component GetComponent(Type type) {
 			Component c = FindComponent(type);
-			if (c != null || destroyed) return c;
+			if (c != null || destroyed || complete) return c;
 			if (type == typeof(Collider)) type = typeof(BoxCollider);
 			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface) return null;
 			return AddComponent(type);

@@ -46,6 +46,7 @@ namespace UnityEngine {
 				foreach (Transform c in t.children)
 					if (c.name == part && !c.destroyed) { next = c; break; }
 				if (next == null) {
+					if (t.gameObject.complete) return null;
 					next = new GameObject(part).transform;
 					next.Attach(t);
 				}

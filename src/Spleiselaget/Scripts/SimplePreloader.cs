@@ -66,6 +66,11 @@ public class SimplePreloader : MonoSingleton<SimplePreloader>
 		MonoSingleton<SimplePreloader>.instance.StartLoadingScene(scene);
 	}
 
+	private void OnLevelWasLoaded(int level)
+	{
+		SceneLoaded(Application.loadedLevelName);
+	}
+
 	public static void SceneLoaded(string scene)
 	{
 		Debug.Log("Preloader.SceneLoaded : " + scene);

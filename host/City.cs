@@ -1,0 +1,177 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+// The City scene: the managers with their inspector values, the city's buildings and plots, and the GUI.
+public static partial class Scenes
+{
+	public const string START_BUILDING = "Building - 3.2 House District 1";
+
+	// The plots of each period: name (after "New "), the building types it allows.
+	private static readonly Dictionary<string, BUILDING_TYPE[]>[] PLOTS = {
+		new Dictionary<string, BUILDING_TYPE[]> {
+			{ "Building - 3.3 Business District 1", new[] { BUILDING_TYPE.BUSINESS } },
+			{ "Building - 1.1 School", new[] { BUILDING_TYPE.SCHOOL } },
+			{ "Building - 1.2 Service 1", new[] { BUILDING_TYPE.HOSPITAL, BUILDING_TYPE.FIRE_POLICE, BUILDING_TYPE.NAV, BUILDING_TYPE.HOUSE_RECTANGLE } },
+			{ "Building - 2.1 Culture 1", new[] { BUILDING_TYPE.CULTURE_STADIUM, BUILDING_TYPE.CULTURE_THEATRE, BUILDING_TYPE.HOUSE_SQUARE } }
+		},
+		new Dictionary<string, BUILDING_TYPE[]> {
+			{ "Building - 4.1 Service 2", new[] { BUILDING_TYPE.RECYCLE, BUILDING_TYPE.HOSPITAL, BUILDING_TYPE.FIRE_POLICE, BUILDING_TYPE.NAV } },
+			{ "Building - 4.2 House District 2", new[] { BUILDING_TYPE.HOUSE_SQUARE, BUILDING_TYPE.HOUSE_RECTANGLE } }
+		},
+		new Dictionary<string, BUILDING_TYPE[]> {
+			{ "Building - 5.1 Business District 2", new[] { BUILDING_TYPE.BUSINESS, BUILDING_TYPE.HOUSE_RECTANGLE } },
+			{ "Building - 5.2 Culture 2", new[] { BUILDING_TYPE.CULTURE_STADIUM, BUILDING_TYPE.CULTURE_THEATRE, BUILDING_TYPE.RECYCLE } }
+		}
+	};
+
+	private static void BuildCity()
+	{
+		GameObject city = new GameObject("City");
+		GameObject buildings = BuildBuildings(city.transform);
+
+		GameObject managers = new GameObject("Managers");
+		foreach (System.Type type in new[] { typeof(GameManager), typeof(TimeManager), typeof(MoneyManager), typeof(HappinessManager),
+			typeof(PeopleManager), typeof(IncidentManager), typeof(BuildingConfig), typeof(NightModeManager), typeof(DepthManager),
+			typeof(TutorialManager), typeof(InputManager) }) {
+			managers.AddComponent(type);
+		}
+		managers.GetComponent<NightModeManager>().nightmodeObjects = new GameObject[1];
+		BuildingManager buildingManager = managers.AddComponent<BuildingManager>();
+		buildingManager.buildingObject = buildings;
+		buildingManager.namePrefix = "Period ";
+		foreach (Transform period in buildings.transform) {
+			foreach (Transform plot in period) {
+				if (plot.GetComponent<NewBuilding>() != null) {
+					buildingManager.plotsReleaseOrder.Add(plot.GetComponent<NewBuilding>());
+				}
+			}
+		}
+		buildingManager.requiredBuildingsLevel1 = new[] { BUILDING_TYPE.SCHOOL };
+		buildingManager.requiredBuildingsLevel2 = new[] { BUILDING_TYPE.SCHOOL, BUILDING_TYPE.HOSPITAL };
+		buildingManager.requiredBuildingsLevel3 = new[] { BUILDING_TYPE.SCHOOL, BUILDING_TYPE.HOSPITAL, BUILDING_TYPE.FIRE_POLICE };
+		RoadManager roads = managers.AddComponent<RoadManager>();
+		roads.roadObject = Periods(city.transform, "Roads/1x").transform.parent.gameObject;
+		roads.hideNamePrefix = "Hide Road ";
+		managers.AddComponent<NatureManager>().natureObject = Periods(city.transform, "Nature");
+		managers.AddComponent<VehicleManager>().vehicleObject = Periods(city.transform, "Vehicles");
+		managers.AddComponent<BoatManager>().boatObject = Periods(city.transform, "Boats");
+		managers.GetComponent<RoadManager>().namePrefix = managers.GetComponent<NatureManager>().namePrefix = "Period ";
+		managers.GetComponent<VehicleManager>().namePrefix = managers.GetComponent<BoatManager>().namePrefix = "Period ";
+
+		Transform gui = BuildCityGui(managers);
+		CityIncidents(managers, gui);
+		CityTime(managers, gui);
+		CityBuildings(managers, gui);
+		CityPeople(managers, gui);
+		CityBudget(managers, gui);
+		CityElections(managers, gui);
+		CityPages(managers, gui);
+		CitySave(managers, gui);
+	}
+
+	// What each part of the game adds to the City scene and its prefabs (in the files beside this one).
+	static partial void CityIncidents(GameObject managers, Transform gui);
+	static partial void CityTime(GameObject managers, Transform gui);
+	static partial void CityBuildings(GameObject managers, Transform gui);
+	static partial void CityPeople(GameObject managers, Transform gui);
+	static partial void CityBudget(GameObject managers, Transform gui);
+	static partial void CityElections(GameObject managers, Transform gui);
+	static partial void CityPages(GameObject managers, Transform gui);
+	static partial void CitySave(GameObject managers, Transform gui);
+
+	// Each period's buildings and plots under one object, as BuildingManager finds them: described whole, since
+	// the scripts tell plots from buildings by their components and look for plots by name.
+	private static GameObject BuildBuildings(Transform city)
+	{
+		GameObject buildings = Child(city, "Buildings");
+		Prefab("Prefabs/Building", typeof(Building), BuildingParts);
+		Building start = Child(buildings.transform, "Period 1/" + START_BUILDING).AddComponent<Building>();
+		start.buildingType = BUILDING_TYPE.HOUSE_SQUARE;
+		BuildingParts(start.gameObject);
+		for (int period = 0; period < PLOTS.Length; period++) {
+			GameObject periodObject = Child(buildings.transform, "Period " + (period + 1));
+			foreach (KeyValuePair<string, BUILDING_TYPE[]> plot in PLOTS[period]) {
+				GameObject go = Child(periodObject.transform, "New " + plot.Key);
+				NewBuilding newBuilding = go.AddComponent<NewBuilding>();
+				newBuilding.buildings = plot.Value;
+				newBuilding.isAvailable = true;
+				go.AddComponent<NewBuildingTints>();
+				Child(go.transform, "Highlight");
+				Button(go.transform, "Collider", go, "BuildingClick");
+				Engine.Complete(go);
+			}
+			Engine.Complete(periodObject);
+		}
+		Engine.Complete(buildings);
+		return buildings;
+	}
+
+	// A building as the prefab makes it: its wear, sprite, tints, collider and signs.
+	private static void BuildingParts(GameObject go)
+	{
+		go.AddComponent<Deteriorater>();
+		go.AddComponent<tk2dSprite>();
+		go.AddComponent<BuildingTints>();
+		Button(go.transform, "Collider", go, "BuildingClick");
+		BuildingSigns signs = Child(go.transform, "Signs").AddComponent<BuildingSigns>();
+		signs.coveragePrefab = Prefab("Prefabs/Signs/Coverage Sign", typeof(CoverageSign));
+		signs.incidentPrefab = Prefab("Prefabs/Signs/Incident Sign", typeof(IncidentSign));
+		Engine.Complete(go);
+	}
+
+	private static GameObject Periods(Transform city, string name)
+	{
+		GameObject go = Child(city, name);
+		for (int period = 1; period <= 3; period++) {
+			Child(go.transform, "Period " + period);
+		}
+		return go;
+	}
+
+	private static Transform BuildCityGui(GameObject managers)
+	{
+		Transform gui = Gui();
+		Child(gui, "Blocker/Icon");
+
+		GameObject topbar = Child(gui, "TopBar");
+		topbar.AddComponent<TopBar>();
+		Button(topbar.transform, "Button Pause", topbar, "PauseClicked");
+		Button(topbar.transform, "Button Play", topbar, "PlayClicked");
+		Button(topbar.transform, "Button Music", topbar, "MusicClicked");
+		Button(topbar.transform, "Button Music Mute", topbar, "MusicMuteClicked");
+		Button(topbar.transform, "Button Help", topbar, "HelpClicked");
+		Button(topbar.transform, "Button Settings", topbar, "SettingsClicked");
+		Button(topbar.transform, "Button Speed", topbar, "SpeedClicked");
+		Child(topbar.transform, "Text Settings Speed").AddComponent<tk2dTextMesh>();
+		Child(topbar.transform, "Text Date").AddComponent<tk2dTextMesh>();
+		topbar.transform.Find("Text Date").gameObject.AddComponent<DateYearText>();
+		Child(topbar.transform, "Text Population").AddComponent<tk2dTextMesh>();
+		topbar.transform.Find("Text Population").gameObject.AddComponent<TopBarPopulation>();
+		GameObject money = Child(topbar.transform, "Money");
+		Child(money.transform, "Text").AddComponent<tk2dTextMesh>();
+		managers.GetComponent<MoneyManager>().moneyGUI = money.AddComponent<TopBarMoney>();
+
+		Child(gui, "BottomBar").AddComponent<BottomBar>();
+		Advisor(gui, "Budget Advisor Popup", ADVISOR_TYPE.BUDGET);
+		Advisor(gui, "Popularity Advisor Popup", ADVISOR_TYPE.POPULARITY);
+		Button(gui, "Tutorial Skip Button", null, "SkipTutorialClick");
+		Button(gui, "Tutorial Back Button", null, "BackTutorialClick");
+		return gui;
+	}
+
+	private static void Advisor(Transform gui, string name, ADVISOR_TYPE type)
+	{
+		GameObject go = Child(gui, name);
+		AdvisorPopup advisor = go.AddComponent<AdvisorPopup>();
+		advisor.type = type;
+		advisor.faceCollection = go.AddComponent<tk2dSpriteCollectionData>();
+		List<tk2dSpriteDefinition> faces = new List<tk2dSpriteDefinition>();
+		foreach (string face in Character.FACIAL_EXPRESSIONS) {
+			faces.Add(new tk2dSpriteDefinition { name = "Advisor-Faces-" + face });
+		}
+		advisor.faceCollection.spriteDefinitions = faces.ToArray();
+		Sprite(go.transform, "Icon/Character Face", "Advisor-Faces-Neutral");
+		Button(go.transform, "Icon", go, "IconClick");
+		Button(go.transform, "Info/Button Close Grey", go, "CloseClick");
+	}
+}
