@@ -27,14 +27,16 @@ public static partial class Scenes
 	private static void BuildCity()
 	{
 		GameObject city = new GameObject("City");
+		new GameObject("Main Camera").AddComponent<Camera>();
 		GameObject buildings = BuildBuildings(city.transform);
 
 		GameObject managers = new GameObject("Managers");
 		foreach (System.Type type in new[] { typeof(GameManager), typeof(TimeManager), typeof(MoneyManager), typeof(HappinessManager),
 			typeof(PeopleManager), typeof(IncidentManager), typeof(BuildingConfig), typeof(NightModeManager), typeof(DepthManager),
-			typeof(TutorialManager), typeof(InputManager) }) {
+			typeof(InputManager) }) {
 			managers.AddComponent(type);
 		}
+		Child(managers.transform, "TutorialManager").AddComponent<TutorialManager>();	// its own object: Destroy() takes it away
 		managers.GetComponent<NightModeManager>().nightmodeObjects = new GameObject[1];
 		BuildingManager buildingManager = managers.AddComponent<BuildingManager>();
 		buildingManager.buildingObject = buildings;
@@ -102,20 +104,31 @@ public static partial class Scenes
 			}
 			Engine.Complete(periodObject);
 		}
+		// neighbours, where fire and crime spread: the plots and buildings of the same block ("Building - 3.2": 3) and the next ones
+		List<GameObject> all = new List<GameObject> { start.gameObject };
+		foreach (NewBuilding plot in buildings.GetComponentsInChildren<NewBuilding>()) {
+			all.Add(plot.gameObject);
+		}
+		foreach (GameObject a in all) {
+			foreach (GameObject b in all) {
+				if (a != b && Mathf.Abs(a.name[a.name.IndexOf('-') + 2] - b.name[b.name.IndexOf('-') + 2]) <= 1) {
+					(a == start.gameObject ? start.neighbours : a.GetComponent<NewBuilding>().neighbours).Add(b);
+				}
+			}
+		}
 		Engine.Complete(buildings);
 		return buildings;
 	}
 
-	// A building as the prefab makes it: its wear, sprite, tints, collider and signs.
+	// A building as the prefab makes it: its wear and tints (required by Building), sprite, collider and signs.
 	private static void BuildingParts(GameObject go)
 	{
-		go.AddComponent<Deteriorater>();
+		go.GetComponent<Deteriorater>().rate = 5;	// BuildingConfig's level 1 rate, kept by a new building until it is upgraded
 		go.AddComponent<tk2dSprite>();
-		go.AddComponent<BuildingTints>();
 		Button(go.transform, "Collider", go, "BuildingClick");
 		BuildingSigns signs = Child(go.transform, "Signs").AddComponent<BuildingSigns>();
-		signs.coveragePrefab = Prefab("Prefabs/Signs/Coverage Sign", typeof(CoverageSign));
-		signs.incidentPrefab = Prefab("Prefabs/Signs/Incident Sign", typeof(IncidentSign));
+		signs.coveragePrefab = Prefab("Prefabs/Signs/Coverage Sign", typeof(CoverageSign), sign => SignStates(sign, typeof(CoverageSign.COVERAGE_STATES)));
+		signs.incidentPrefab = Prefab("Prefabs/Signs/Incident Sign", typeof(IncidentSign), sign => SignStates(sign, typeof(INCIDENT_MARKER_STATES)));
 		Engine.Complete(go);
 	}
 
@@ -154,8 +167,6 @@ public static partial class Scenes
 		Child(gui, "BottomBar").AddComponent<BottomBar>();
 		Advisor(gui, "Budget Advisor Popup", ADVISOR_TYPE.BUDGET);
 		Advisor(gui, "Popularity Advisor Popup", ADVISOR_TYPE.POPULARITY);
-		Button(gui, "Tutorial Skip Button", null, "SkipTutorialClick");
-		Button(gui, "Tutorial Back Button", null, "BackTutorialClick");
 		return gui;
 	}
 

@@ -7,6 +7,7 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		StartHighscoreServer();
 		Scenes.Start();
 
 		string line;
@@ -22,6 +23,19 @@ public static class Program
 			}
 		}
 		return 0;
+	}
+
+	// The highscore server's stand-in, where the game's setting points at this machine and no server answers yet.
+	private static void StartHighscoreServer()
+	{
+		if (new Uri(ScriptManager.baseURL).Host != "127.0.0.1") {
+			return;
+		}
+		try {
+			new HighscoreServer(ScriptManager.baseURL, System.IO.Path.Combine(Application.persistentDataPath, "highscores.json"));
+		} catch (System.Net.HttpListenerException) {
+			// the port is taken: a server there answers
+		}
 	}
 
 	public static void Run(string line)
@@ -48,6 +62,10 @@ public static class Program
 			break;
 		case "send":
 			Send(rest);
+			break;
+		case "drag":
+			string[] by = SplitPath(rest, out GameObject dragged);
+			UICamera.Drag(dragged, new Vector2(float.Parse(by[0], CultureInfo.InvariantCulture), float.Parse(by[1], CultureInfo.InvariantCulture)));
 			break;
 		case "type":
 			string[] typed = SplitPath(rest, out GameObject input);

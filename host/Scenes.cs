@@ -16,6 +16,7 @@ public static partial class Scenes
 			typeof(TutorialPopup), typeof(InfoPopup), typeof(QuizPopup), typeof(QuitPopup) }) {
 			Engine.PrefabRoots["Prefabs/Popups/" + System.Text.RegularExpressions.Regex.Replace(popup.Name, "(?<=.)Popup", " Popup")] = popup;
 		}
+		QuitPopupParts();
 		Application.LoadLevel(FIRST_SCENE);
 		Engine.Frame();
 	}

@@ -32,6 +32,13 @@ public static class Game
 			"click /Root/GUI/Choose Page/Button Next", "wait 3", "click /Intro/Skip Button", "wait 8");
 	}
 
+	// From the City's start: closes the appointment news, takes the tutorial, then its Skip button; the city plays on.
+	public static void SkipTutorial()
+	{
+		Run("wait 2", "click /Root/GUI/News Popup(Clone)/Close Button", "wait 3", "click /Root/GUI/Dilemma Popup(Clone)/Button Standard",
+			"wait 3", "click /Root/GUI/Tutorial Skip Button", "wait 2");
+	}
+
 	public static void Run(params string[] commands)
 	{
 		foreach (string command in commands) {

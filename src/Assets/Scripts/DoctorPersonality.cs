@@ -1,4 +1,4 @@
-// The doctor: wants a hospital that copes, and the services that keep people well.
+// The doctor: wants a hospital that copes, decent homes, and the services that keep people well.
 [System.Serializable]
 public class DoctorPersonality : Personality
 {
@@ -14,7 +14,7 @@ public class DoctorPersonality : Personality
 		businessPerc = 0;
 		firePolicePerc = 30;
 		hospitalPerc = 100;
-		housingPerc = 0;
+		housingPerc = 20;
 		navPerc = 20;
 		recyclePerc = 20;
 		schoolPerc = 0;

@@ -1,4 +1,4 @@
-// The rich woman: wants the theatre and a good hospital, not welfare.
+// The rich woman: wants the theatre and a good hospital, taxes paid by all, not welfare.
 [System.Serializable]
 public class PoshWomanPersonality : Personality
 {
@@ -21,7 +21,7 @@ public class PoshWomanPersonality : Personality
 		culturePerc = 40;
 		stadiumPerc = 0;
 		theatrePerc = 80;
-		svartArbeidPerc = 0;
+		svartArbeidPerc = 30;
 		ratioBusinessHousePerc = 0;
 		mayorPerc = 0;
 	}

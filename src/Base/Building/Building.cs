@@ -157,7 +157,7 @@ public class Building : MonoBehaviour
         _configObj.buildings.Add(this);
 
         if (SaveGameManager.instance.isLoadingGame)
-            _deteriorater.Reset(BuildingConfig.instance.GetDeteriorateRate(buildingType, _currentLevel), true);
+            _deteriorater.SetRate(BuildingConfig.instance.GetDeteriorateRate(buildingType, _currentLevel));
 
         _collider = GetComponentInChildren<Collider>();
 

@@ -18,6 +18,7 @@ public class LineupPage : Page
 
 	protected override void Start ()
 	{
+		if (_hasStarted) return; // Setup may have started it already
 		base.Start ();
 		
 		_panel = transform.FindChild ("Panel");

@@ -9,6 +9,7 @@ public class LineupSlider : Slider
 
 	public override void Start ()
 	{
+		if (_hasStarted) return; // Setup calls Start again
 		base.Start ();
 		
 		Setup (100, false);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera: delivers the host's clicks to a GameObject as NGUI does and keeps the current camera, the last hit,
+// Stand-in for NGUI's UICamera: delivers the host's clicks and drags to a GameObject as NGUI does and keeps the current camera, the last hit,
 // the hovered and the selected object.
 using UnityEngine;
 
@@ -36,6 +36,24 @@ public class UICamera : MonoBehaviour {
 		Notify(go, "OnPress", false);
 		Notify(go, "OnClick", null);
 		selectedObject = go;
+	}
+
+	// Stand-in only: a mouse drag that starts on go and moves by delta (pixels), reported in steps of 10 as NGUI's OnDrag.
+	public static void Drag(GameObject go, Vector2 delta) {
+		if (!go.activeInHierarchy || !go.GetComponent<Collider>().enabled) {
+			Debug.Log("UICamera: " + Engine.PathOf(go) + " can't be dragged (inactive or collider disabled)");
+			return;
+		}
+		Vector3 p = go.transform.position - Camera.main.transform.position;
+		Input.mousePosition = new Vector3(p.x + Screen.width / 2f, p.y + Screen.height / 2f, 0);
+		Notify(go, "OnPress", true);
+		int steps = Mathf.CeilToInt(Mathf.Max(Mathf.Abs(delta.x), Mathf.Abs(delta.y)) / 10f);
+		Vector2 step = new Vector2(delta.x / steps, delta.y / steps);
+		for (int i = 0; i < steps; i++) {
+			Input.mousePosition += step;
+			Notify(go, "OnDrag", step);
+		}
+		Notify(go, "OnPress", false);
 	}
 
 	static void Notify(GameObject go, string message, object arg) {

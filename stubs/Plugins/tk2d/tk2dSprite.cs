@@ -7,6 +7,7 @@ public class tk2dSpriteDefinition {
 	public string name = "";
 }
 
+[RequireComponent(typeof(Renderer))]	// its mesh renderer, whose material the scripts tint
 public class tk2dSprite : MonoBehaviour {
 	public Color color = Color.white;
 	[SerializeField] tk2dSpriteDefinition current = new tk2dSpriteDefinition();

@@ -221,7 +221,7 @@ public class GameCompletePage : Page
 		if(inputValue.Length > 0)
 		{
 			_isSubmitting = true;
-			HideInputElements();
+			InputSubmitClick();
 		}
 		else
 		{

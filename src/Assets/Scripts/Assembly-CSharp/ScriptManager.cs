@@ -14,15 +14,16 @@ public class ScriptManager : MonoSingleton<ScriptManager>
 	public event Action<string> getListCallback;
 	public event Action<string> addEntryCallback;
 
-	private string baseURL {
+	public static string baseURL {
 		get {
 			string url = Environment.GetEnvironmentVariable("HIGHSCORE_URL");
 			return string.IsNullOrEmpty(url) ? DEFAULT_URL : url;
 		}
 	}
 
+	// The game only goes online for the highscore list: connected when its server answers.
 	public bool IsInternetConnected() {
-		return Application.internetReachability != NetworkReachability.NotReachable;
+		return Application.internetReachability != NetworkReachability.NotReachable && string.IsNullOrEmpty(new WWW(baseURL + "list").error);
 	}
 
 	public void GetHighscore(string entryId = null) {

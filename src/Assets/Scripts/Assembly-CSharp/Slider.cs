@@ -15,7 +15,7 @@ public class Slider : MonoBehaviour
 	public GameObject callbackTarget;
 	public string callbackFunction;
 	
-	private bool _hasStarted;
+	protected bool _hasStarted;
 	private float _maxPerc = 100f;
 	
 	

@@ -40,10 +40,10 @@ public class SettingsManager : MonoSingleton<SettingsManager>
 		node["chosenName"] = chosenName;
 		node["chosenCharacter"] = chosenCharacter;
 		node["chosenGender"] = chosenGender.ToString();
-		SaveColour(node["playerLightColour"], playerLightColour);
-		SaveColour(node["playerDarkColour"], playerDarkColour);
-		SaveColour(node["opponentLightColour"], opponentLightColour);
-		SaveColour(node["opponentDarkColour"], opponentDarkColour);
+		SaveColour(node, "playerLightColour", playerLightColour);
+		SaveColour(node, "playerDarkColour", playerDarkColour);
+		SaveColour(node, "opponentLightColour", opponentLightColour);
+		SaveColour(node, "opponentDarkColour", opponentDarkColour);
 	}
 
 	private void LoadGameValues(JSONNode node) {
@@ -57,11 +57,11 @@ public class SettingsManager : MonoSingleton<SettingsManager>
 		opponentDarkColour = LoadColour(node["opponentDarkColour"]);
 	}
 
-	private static void SaveColour(JSONNode node, Color colour) {
-		node["r"].AsFloat = colour.r;
-		node["g"].AsFloat = colour.g;
-		node["b"].AsFloat = colour.b;
-		node["a"].AsFloat = colour.a;
+	private static void SaveColour(JSONNode node, string key, Color colour) {
+		node[key]["r"].AsFloat = colour.r;
+		node[key]["g"].AsFloat = colour.g;
+		node[key]["b"].AsFloat = colour.b;
+		node[key]["a"].AsFloat = colour.a;
 	}
 
 	private static Color LoadColour(JSONNode node) {

@@ -170,6 +170,7 @@ public class BudgetPage : Page
 		_balance = startingCapital - budget + startBalance;
 		_currentBudget = 0;
 		_prevBudget = budget;
+		_hasBudgetTriggered = false; // a new city: no yearly budget yet
 		
 		return Mathf.FloorToInt (_balance);
 	}

@@ -171,6 +171,7 @@ public class MoneyManager : MonoSingleton<MoneyManager>
     {
         if (currentMonthIndex != _currentMonthIndex)
         {
+            _currentMonthIndex = currentMonthIndex;
             UpdateCurrentMoney();
             UpdateAvgWage();
         }

@@ -29,6 +29,8 @@ public class SaveGameManager : MonoSingleton<SaveGameManager>
 
 		// A city is only loaded once its clock has started (see GameManager.Start).
 		isLoadingGame = _currentScene == CITY_SCENE && cityJSON["TimeManager"]["currentPercent"].AsFloat > 0;
+		// the managers read their part as they start; the incidents' manipulations are kept in static fields
+		if (isLoadingGame)	IncidentManipulationManager.LoadGameValues(cityJSON);
 	}
 
 	private void Start() {

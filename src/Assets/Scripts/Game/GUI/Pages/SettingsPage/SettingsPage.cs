@@ -130,7 +130,7 @@ public class SettingsPage : Page
 
     void SaveClick ()
     {
-        if (_inputName.label != _inputName.defaultLabel) {
+        if (_inputName.label.Length > 0 && _inputName.label != _inputName.defaultLabel) {
             SettingsManager.instance.chosenName = System.Char.ToUpper(_inputName.label[0]) + _inputName.label.Substring(1);
         }
 
@@ -141,6 +141,7 @@ public class SettingsPage : Page
             TimeManager manager = TimeManager.instance;
             manager.dateYearText.UpdateTime(manager.currentMonthIndex, manager.currentYearIndex);
         }
+        MonoSingleton<SaveGameManager>.instance.SaveSettings();
 
         Close(0.2f);
     }

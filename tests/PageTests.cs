@@ -1,0 +1,68 @@
+using UnityEngine;
+using Xunit;
+
+// The help and settings pages, opened from the top bar.
+public class PageTests
+{
+	private const string HELP = "/Root/GUI/Help Page(Clone)";
+	private const string SETTINGS = "/Root/GUI/Settings Page(Clone)";
+
+	[Fact]
+	public void TheHelpPageSwitchesTabsScrollsAndResumesPlayOnClose()
+	{
+		Game.ToCity();
+		Game.SkipTutorial();
+		Game.Run("click /Root/GUI/TopBar/Button Help", "wait 2");
+		Assert.False(GameManager.instance.isPlaying);
+		Assert.Contains(HELP + "/Scroll Content/Content Tab 1/Text: Du er ordfører", Game.Screen());
+
+		Game.Run("click " + HELP + "/Button Tab 2", "wait 1", "drag " + HELP + "/Slider/Thumb 0 200", "wait 2");
+		Transform tab2 = Engine.FindPath(HELP + "/Scroll Content/Content Tab 2").transform;
+		Assert.False(Engine.FindPath(HELP + "/Scroll Content/Content Tab 1").activeSelf);
+		Assert.Contains(HELP + "/Scroll Content/Content Tab 2/Text: Klikk på en ledig tomt", Game.Screen());
+		Assert.True(tab2.localPosition.y > 0);
+
+		Game.Run("click " + HELP + "/Button Close Red", "wait 2");
+		Assert.Null(Engine.FindPath(HELP));
+		Assert.True(GameManager.instance.isPlaying);
+	}
+
+	[Fact]
+	public void TheSettingsPageSetsVolumesAndKeepsANewNameAndLanguage()
+	{
+		Game.ToCity();
+		Game.SkipTutorial();
+		Game.Run("click /Root/GUI/TopBar/Button Settings", "wait 2", "type " + SETTINGS + "/Edit Name/Input ola",
+			"drag " + SETTINGS + "/Edit Music Volume/Slider/Thumb -400 0", "drag " + SETTINGS + "/Edit Effects Volume/Slider/Thumb -200 0", "wait 1");
+		Assert.Equal(0, MusicController.instance.masterVolume);
+		Assert.True(Engine.FindPath("/Root/GUI/TopBar/Button Music").activeSelf);
+		Assert.InRange(SoundEffectsController.instance.masterVolume, 0.3f, 0.6f);
+
+		Game.Run("click " + SETTINGS + "/Reset Game/Button Reset", "wait 1");
+		Assert.Contains(SETTINGS + "/Reset Game/Confirm/Title: Er du sikker?", Game.Screen());
+		Game.Run("click " + SETTINGS + "/Reset Game/Confirm/Deny Button", "wait 1");
+		Assert.False(Engine.FindPath(SETTINGS + "/Reset Game/Confirm/Title").activeSelf);
+
+		Game.Run("click " + SETTINGS + "/Edit Language/Button Lang Nyno", "click " + SETTINGS + "/Button Save", "wait 2");
+		Assert.Null(Engine.FindPath(SETTINGS));
+		Assert.True(GameManager.instance.isPlaying);
+		Assert.Contains("/Root/GUI/TopBar/Text Population: 5", Game.Screen());
+		Assert.Contains("innbyggjarar", Game.Screen());
+
+		Game.Restart();
+		Game.Run("wait 10");
+		Assert.Equal("Ola", SettingsManager.instance.chosenName);
+		Assert.Equal(SettingsManager.Language.nyno, SettingsManager.instance.language);
+		Assert.Equal("innbyggjarar", GuiTextManager.instance.GetPopulationPostfix());
+	}
+
+	[Fact]
+	public void AnEmptyNameKeepsTheOldOne()
+	{
+		Game.ToCity();
+		Game.SkipTutorial();
+		Game.Run("click /Root/GUI/TopBar/Button Settings", "wait 2", "type " + SETTINGS + "/Edit Name/Input", "click " + SETTINGS + "/Button Save", "wait 2");
+		Assert.Null(Engine.FindPath(SETTINGS));
+		Assert.Equal("Kari", SettingsManager.instance.chosenName);
+	}
+}
