@@ -117,6 +117,8 @@ public class TimeTests
 		Game.ToCity();
 		Game.SkipTutorial();
 		GameManager game = MonoSingleton<GameManager>.instance;
+		// a page closed by its own button leaves no page for Escape to close
+		Game.Run("click /Root/GUI/TopBar/Button Help", "wait 2", "click /Root/GUI/Help Page(Clone)/Button Close Red", "wait 2");
 
 		Game.Run("key Escape", "wait 1");
 		Assert.False(game.isPlaying);

@@ -91,7 +91,7 @@ public class GuiManager : MonoSingleton<GuiManager>
         isTutorial = MonoSingleton<GameManager>.instance.isGamePlayTutorialMode;
       }
 
-      if (_isPageOpen && !isTutorial) 
+      if (_isPageOpen && _currentPage && !isTutorial) 
       {
         CloseCurrentPage(0);
       } 
