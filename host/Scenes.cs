@@ -12,10 +12,6 @@ public static partial class Scenes
 	public static void Start()
 	{
 		Engine.BuildScene = Build;
-		foreach (Type popup in new[] { typeof(AdjustSumPopup), typeof(DilemmaPopup), typeof(UltimatumPopup), typeof(NewsPopup),
-			typeof(TutorialPopup), typeof(InfoPopup), typeof(QuizPopup), typeof(QuitPopup) }) {
-			Engine.PrefabRoots["Prefabs/Popups/" + System.Text.RegularExpressions.Regex.Replace(popup.Name, "(?<=.)Popup", " Popup")] = popup;
-		}
 		QuitPopupParts();
 		Application.LoadLevel(FIRST_SCENE);
 		Engine.Frame();
@@ -115,7 +111,7 @@ public static partial class Scenes
 		input.AddComponent<InputField>();
 
 		GameObject picker = Child(page.transform, "Color Picker");
-		ColourPicker colours = picker.AddComponent<ColourPicker>();
+		picker.AddComponent<ColourPicker>();
 		for (int i = 1; i <= 10; i++) {
 			Button(picker.transform, "You/Colour " + i, picker, "ChooseClick");
 		}
