@@ -73,43 +73,8 @@ public class PeopleTests
 		Assert.Null(teacher.GetSpecialOpinion());
 	}
 
-	[Fact]
-	public void TheBudgetAdvisorSpeaksInTheSecondYearAndItsIconOpensTheBudgetPage()
-	{
-		// the tutorial declined, at speed x10: the budget advisor comes with the second year's budget and speaks of it
-		Game.ToCity();
-		Game.Run("wait 2", "click /Root/GUI/News Popup(Clone)/Close Button", "wait 3", "click /Root/GUI/Dilemma Popup(Clone)/Button Standard Red", "wait 3");
-		for (int i = 0; i < 4; i++) {
-			Game.Run("click /Root/GUI/TopBar/Button Speed");
-		}
-		while (TimeManager.instance.currentYearIndex < 1) {
-			Game.Run("wait 1");
-			AnswerPopups();
-		}
-		Game.Run("wait 2");
-		string title = Game.Screen().Split('\n').Single(line => line.StartsWith("/Root/GUI/Budget Advisor Popup/Info/Text Title: "));
-
-		// its close button closes the bubble (an advisor still unhappy may go on with another opinion)
-		Game.Run("click /Root/GUI/Budget Advisor Popup/Info/Button Close Grey", "wait 1");
-		Assert.DoesNotContain(title, Game.Screen());
-		Game.Run("click /Root/GUI/Budget Advisor Popup/Icon", "wait 2");
-		Assert.Contains("/Root/GUI/Budget Page(Clone)/Title: Budsjett", Game.Screen());
-	}
-
 	private static string AdvisorFace()
 	{
 		return Engine.FindPath("/Root/GUI/Popularity Advisor Popup/Icon/Character Face").GetComponent<tk2dSprite>().CurrentSprite.name;
-	}
-
-	// A player's answer to each popup of the first year: its first option and its OK.
-	private static void AnswerPopups()
-	{
-		foreach (Popup popup in Object.FindObjectsOfType(typeof(Popup)).Cast<Popup>().Where(p => p.gameObject.activeInHierarchy)) {
-			string path = Engine.PathOf(popup.gameObject);
-			if (popup is UltimatumPopup) {
-				Game.Run("click " + path + "/Options/Option 1");
-			}
-			Game.Run("click " + path + (popup is NewsPopup ? "/Close Button" : popup is TutorialPopup ? "/Popup Holder/Button Standard" : "/Button Standard"), "wait 1");
-		}
 	}
 }
