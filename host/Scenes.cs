@@ -87,6 +87,11 @@ public static partial class Scenes
 	* Choose: the player's mayor, name, colour and language
 	*************************/
 
+	// The colour picker's materials: ten hues, each with a darker twin.
+	private static readonly Color[] PICKER_COLOURS = { new Color(0.85f, 0.2f, 0.2f), new Color(0.95f, 0.55f, 0.15f), new Color(0.95f, 0.85f, 0.2f),
+		new Color(0.55f, 0.8f, 0.25f), new Color(0.15f, 0.6f, 0.3f), new Color(0.15f, 0.7f, 0.7f), new Color(0.2f, 0.45f, 0.85f),
+		new Color(0.5f, 0.3f, 0.8f), new Color(0.9f, 0.4f, 0.7f), new Color(0.6f, 0.4f, 0.25f) };
+
 	private static void BuildChoose()
 	{
 		Transform gui = Gui();
@@ -114,6 +119,9 @@ public static partial class Scenes
 		picker.AddComponent<ColourPicker>();
 		for (int i = 1; i <= 10; i++) {
 			Button(picker.transform, "You/Colour " + i, picker, "ChooseClick");
+			Color light = PICKER_COLOURS[i - 1];
+			((Material)Resources.Load("Materials/ColourPicker" + i)).color = light;
+			((Material)Resources.Load("Materials/ColourPickerDark" + i)).color = new Color(light.r * 0.6f, light.g * 0.6f, light.b * 0.6f);
 		}
 	}
 
@@ -124,7 +132,15 @@ public static partial class Scenes
 	private static void BuildIntro()
 	{
 		GameObject intro = new GameObject("Intro");
-		Child(intro.transform, "Scene 1 - Silhouettes").AddComponent<IntroElectionScene1>();
+		GameObject silhouettes = Child(intro.transform, "Scene 1 - Silhouettes");
+		silhouettes.AddComponent<IntroElectionScene1>();
+		foreach (Poster.Types type in new[] { Poster.Types.Player, Poster.Types.Opponent }) {
+			GameObject poster = Child(silhouettes.transform, "Poster " + type);
+			poster.AddComponent<Poster>().type = type;
+			Child(poster.transform, "Border").AddComponent<tk2dSprite>();
+			Child(poster.transform, "Picture").AddComponent<tk2dSprite>();
+			Child(poster.transform, "Text Name").AddComponent<tk2dTextMesh>();
+		}
 		Child(intro.transform, "Scene 2 - Urne").AddComponent<IntroElectionScene2>();
 		Child(intro.transform, "Scene 3 - Town Hall").AddComponent<IntroElectionScene3>();
 		Child(intro.transform, "Scene 4 - Office").AddComponent<IntroElectionScene4>();

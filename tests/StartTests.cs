@@ -36,6 +36,12 @@ public class StartTests
 		Assert.Equal(SettingsManager.Language.nyno, settings.language);
 		Assert.Contains("nyno", PlayerPrefs.GetString("settings", ""));
 		Assert.Equal("Intro", Application.loadedLevelName);
+		// colour 3 is the player's, the next one the opponent's; the intro's posters show both
+		Assert.Equal(((Material)Resources.Load("Materials/ColourPicker3")).color, settings.playerLightColour);
+		Assert.Equal(((Material)Resources.Load("Materials/ColourPickerDark4")).color, settings.opponentDarkColour);
+		Assert.NotEqual(settings.playerLightColour, settings.opponentLightColour);
+		Assert.Contains("/Intro/Scene 1 - Silhouettes/Poster Player/Text Name: KARI", Game.Screen());
+		Assert.Equal(settings.opponentLightColour, Engine.FindPath("/Intro/Scene 1 - Silhouettes/Poster Opponent/Border").GetComponent<tk2dSprite>().color);
 	}
 
 	[Fact]
