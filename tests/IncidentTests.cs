@@ -64,6 +64,31 @@ public class IncidentTests
 		Assert.True(MonoSingleton<GameManager>.instance.isPlaying);
 	}
 
+	// The whole tutorial: the advisors, then the business district built, worn down, maintained, upgraded and downgraded
+	[Fact]
+	public void TheTutorialsStepsEndInsideItsFirstMonthAndTheClockRunsOn()
+	{
+		string next = "click " + GUI + "Tutorial Popup(Clone)/Popup Holder/Button Standard", ok = "click " + GUI + "Info Popup(Clone)/Button Standard";
+		string business = "/City/Buildings/Period 1/Building - 3.3 Business District 1/Collider", panel = "click " + GUI + "Building Panel(Clone)/Button ";
+		Game.ToCity();
+		Game.Run("wait 2", "click /Root/GUI/News Popup(Clone)/Close Button", "wait 3", "click /Root/GUI/Dilemma Popup(Clone)/Button Standard", "wait 3",
+			next, "wait 2", next, "wait 2", "click /Root/GUI/Popularity Advisor Popup/Icon", "wait 3", "click /Root/GUI/Lineup Page(Clone)/Button Close Red",
+			"wait 3", next, "wait 2", next, "wait 2", ok, "wait 2", ok, "wait 2", "click /City/Buildings/Period 1/New Building - 3.3 Business District 1/Collider",
+			"wait 2", "click /Root/GUI/Choose Building Panel(Clone)/Button Item 1", "wait 2", "click " + business, "wait 2");
+		Assert.Contains("Info Popup(Clone)/Button Standard/Text: Start tiden", Game.Screen());
+		Game.Run(ok, "wait 8");
+		Assert.Contains("Info Popup(Clone)/Text Title: Vedlikehold", Game.Screen());
+		for (int i = 0; i < 10 && !Game.Screen().Contains("Text Title: Oppgrader"); i++) {
+			Game.Run(panel + "Maintenance", "wait 1");
+		}
+		Game.Run(panel + "Upgrade", "wait 2", panel + "Downgrade", "wait 4");
+		Assert.Contains("Info Popup(Clone)/Text Title: Klar til start!", Game.Screen());
+		Assert.Contains("TopBar/Text Date: januar 2015", Game.Screen());
+		Game.Run(ok, "wait 10", next, "wait 2", next, "wait 30");
+		Assert.False(MonoSingleton<GameManager>.instance.isTutorialMode);
+		Assert.Contains("TopBar/Text Date: februar 2015", Game.Screen());
+	}
+
 	[Fact]
 	public void SayingNoToTheTutorialStartsTheYear()
 	{

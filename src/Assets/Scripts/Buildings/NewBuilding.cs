@@ -49,8 +49,11 @@ public class NewBuilding : MonoBehaviour {
 		building.neighbours = neighbours;
 		building.Build();
 
-		if (isInTutorialMode)
+		if (isInTutorialMode) {
+			// the tutorial's building wears down in its first days, for the maintenance step
+			building.SetDeterioratePercent(0.1f, 40);
 			MonoSingleton<BuildingManager>.instance.SetNewBusinessDistrict(building);
+		}
 		MonoSingleton<BuildingManager>.instance.ReleaseNewPlots(this);
 	}
 
