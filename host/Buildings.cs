@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// The buildings' part of the City: BuildingConfig's prices and the school's coverage, the two building panels' buttons as
+// The buildings' part of the City: BuildingConfig's prices and the services' coverage, the two building panels' buttons as
 // their prefabs wire them, and the prefabs a building instantiates: its lights, pipe smoke and fire.
 public static partial class Scenes
 {
@@ -15,10 +15,14 @@ public static partial class Scenes
 		config.upgradeCostLevel3 = 300000;
 		config.downgradeEarnLevel1 = 40000;
 		config.downgradeEarnLevel2 = 100000;
-		config.schoolEngine.targetPopulationForBuild = 4000;
-		config.schoolEngine.targetPopulationForLevel1 = 8000;
-		config.schoolEngine.targetPopulationForLevel2 = 16000;
-		config.schoolEngine.targetPopulationForLevel3 = 32000;
+		// the services' coverage (the business and house engines count jobs and homes instead)
+		foreach (BuildingEngine engine in new BuildingEngine[] { config.schoolEngine, config.hospitalEngine, config.policeEngine, config.navEngine,
+			config.recycleEngine, config.stadiumEngine, config.theatreEngine }) {
+			engine.targetPopulationForBuild = 4000;
+			engine.targetPopulationForLevel1 = 8000;
+			engine.targetPopulationForLevel2 = 16000;
+			engine.targetPopulationForLevel3 = 32000;
+		}
 
 		Prefab("Prefabs/Choose Building Panel", typeof(ChooseBuildingPanel), panel => {
 			Text(panel.transform, "Title", "building.choose.title");

@@ -43,7 +43,7 @@ public static partial class Scenes
 		buildingManager.namePrefix = "Period ";
 		foreach (Transform period in buildings.transform) {
 			foreach (Transform plot in period) {
-				if (plot.GetComponent<NewBuilding>() != null) {
+				if (plot.GetComponent<NewBuilding>() != null && plot.GetComponent<NewBuilding>().isAvailable) {
 					buildingManager.plotsReleaseOrder.Add(plot.GetComponent<NewBuilding>());
 				}
 			}
@@ -90,17 +90,14 @@ public static partial class Scenes
 		Building start = Child(buildings.transform, "Period 1/" + START_BUILDING).AddComponent<Building>();
 		start.buildingType = BUILDING_TYPE.HOUSE_SQUARE;
 		BuildingParts(start.gameObject);
+		// the start house stands on a plot that is never released: tearing the house down frees it
+		start.newBuilding = Plot(start.transform.parent, START_BUILDING, new[] { BUILDING_TYPE.HOUSE_SQUARE, BUILDING_TYPE.HOUSE_RECTANGLE });
+		start.newBuilding.isAvailable = false;
+		start.newBuilding.gameObject.SetActive(false);
 		for (int period = 0; period < PLOTS.Length; period++) {
 			GameObject periodObject = Child(buildings.transform, "Period " + (period + 1));
 			foreach (KeyValuePair<string, BUILDING_TYPE[]> plot in PLOTS[period]) {
-				GameObject go = Child(periodObject.transform, "New " + plot.Key);
-				NewBuilding newBuilding = go.AddComponent<NewBuilding>();
-				newBuilding.buildings = plot.Value;
-				newBuilding.isAvailable = true;
-				go.AddComponent<NewBuildingTints>();
-				Child(go.transform, "Highlight");
-				Button(go.transform, "Collider", go, "BuildingClick");
-				Engine.Complete(go);
+				Plot(periodObject.transform, plot.Key, plot.Value);
 			}
 			Engine.Complete(periodObject);
 		}
@@ -116,8 +113,22 @@ public static partial class Scenes
 				}
 			}
 		}
+		start.newBuilding.neighbours = start.neighbours;
 		Engine.Complete(buildings);
 		return buildings;
+	}
+
+	// A plot for the building name, as the scene holds it: "New " and the name
+	private static NewBuilding Plot(Transform period, string name, BUILDING_TYPE[] types)
+	{
+		GameObject go = Child(period, "New " + name);
+		NewBuilding newBuilding = go.AddComponent<NewBuilding>();
+		newBuilding.buildings = types;
+		go.AddComponent<NewBuildingTints>();
+		Child(go.transform, "Highlight");
+		Button(go.transform, "Collider", go, "BuildingClick");
+		Engine.Complete(go);
+		return newBuilding;
 	}
 
 	// A building as the prefab makes it: its wear and tints (required by Building), sprite, collider and signs.

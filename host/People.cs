@@ -34,6 +34,7 @@ public static partial class Scenes
 			LineupSlider slider = Child(page.transform, "Slider").AddComponent<LineupSlider>();
 			slider.panel = page.transform.Find("Panel");
 			slider.startPercent = 50;
+			slider.transform.Find("Background").localScale = new Vector3(400, 1, 30);	// the track: the thumb's bounds, as SliderParts sizes it
 			Child(slider.transform, "Thumb").AddComponent<SliderThumb>().boundsObject = slider.transform.Find("Background");
 		});
 	}

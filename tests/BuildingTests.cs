@@ -62,6 +62,55 @@ public class BuildingTests
 	}
 
 	[Fact]
+	public void AnUnaffordableBuildingIsRefusedAndThePanelBuildsItOnceThereIsMoney()
+	{
+		Game.ToCity();
+		Game.SkipTutorial();
+		MonoSingleton<MoneyManager>.instance.Spend(Money);
+		Game.Run("click " + SCHOOL_PLOT + "/Collider", "wait 2", "click " + CHOOSE_PANEL + "/Button Item 1", "wait 1");
+		Assert.Equal(0, Money);
+		Assert.True(Engine.FindPath(SCHOOL_PLOT).activeSelf);
+		Assert.Null(Engine.FindPath(SCHOOL));
+
+		MonoSingleton<MoneyManager>.instance.Earn(10000);
+		Game.Run("click " + CHOOSE_PANEL + "/Button Item 1", "wait 1");
+		Assert.Equal(0, Money);
+		Assert.NotNull(Engine.FindPath(SCHOOL));
+	}
+
+	[Fact]
+	public void TheStartHouseIsTornDownForItsPriceAndItsPlotComesBack()
+	{
+		Game.ToCity();
+		Game.SkipTutorial();
+		float money = Money;
+		Game.Run("click " + PERIOD_1 + START_BUILDING + "/Collider", "wait 2", "click " + PANEL + "/Button Delete", "wait 3");
+		Assert.Null(Engine.FindPath(PERIOD_1 + START_BUILDING));
+		Assert.Equal(money + 6000, Money);
+		Game.Run("click " + PERIOD_1 + "New " + START_BUILDING + "/Collider", "wait 2");
+		Assert.Contains(CHOOSE_PANEL + "/Button Item 1/Text Type: Boliger", Game.Screen());
+	}
+
+	[Fact]
+	public void AHospitalCoversThePeopleWhoCountOnIt()
+	{
+		Building school = BuildSchool();
+		Game.Run("click " + PERIOD_1 + "New Building - 3.3 Business District 1/Collider", "wait 2", "click " + CHOOSE_PANEL + "/Button Item 1", "wait 1");
+		BuildingEngine engine = MonoSingleton<BuildingConfig>.instance.hospitalEngine;
+		Personality doctor = PeopleManager.instance.GetPersonalityByID("DOCTOR");
+		PeopleManager.instance.CalculateHappiness(true);	// the plot's release made the hospital, police and NAV wanted
+		float before = doctor.happinessPerc;
+		Assert.True(engine.coverPerc < 0);
+
+		Game.Run("click " + PERIOD_1 + "New Building - 1.2 Service 1/Collider", "wait 2", "click " + CHOOSE_PANEL + "/Button Item 1", "wait 2");
+		Building hospital = Engine.FindPath(PERIOD_1 + "Building - 1.2 Service 1").GetComponent<Building>();
+		Assert.Equal(BUILDING_TYPE.HOSPITAL, hospital.buildingType);
+		Assert.Equal(1, engine.coverPerc);
+		Assert.Equal("GOOD", ActiveState(hospital, "Coverage Sign"));
+		Assert.True(doctor.happinessPerc > before, before + " -> " + doctor.happinessPerc);
+	}
+
+	[Fact]
 	public void TheBuildingPanelUpgradesAndMaintainsForItsPricesAndRefusesAnUnaffordableUpgrade()
 	{
 		Building school = BuildSchool();

@@ -24,8 +24,10 @@ public class NewBuilding : MonoBehaviour {
 	}
 
 	public void ChosenBuilding (BUILDING_TYPE type, bool isAuto) {
-		if (!isAuto)
-			MonoSingleton<MoneyManager>.instance.Spend(MonoSingleton<BuildingConfig>.instance.GetVariables(type).engine.newPrice);
+		if (!isAuto && !MonoSingleton<MoneyManager>.instance.Spend(MonoSingleton<BuildingConfig>.instance.GetVariables(type).engine.newPrice)) {
+			_panel.EnableButtons();
+			return;
+		}
 		if (_panel)
 			_panel.Close();
 
