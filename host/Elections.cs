@@ -42,7 +42,7 @@ public static partial class Scenes
 		Text(root, "Text Input", "game_complete.input_name");
 		Text(Button(root, "Button Submit", page, "SubmitClick").transform, "Text", "game_complete.button_submit");
 		Text(Button(root, "Button Input", page, "InputSubmitClick").transform, "Text", "game_complete.button_submit");
-		Child(root, "Button Replay").AddComponent<BoxCollider>();
+		Button(root, "Button Replay", MonoSingleton<SaveGameManager>.instance.gameObject, "NewGame");
 		Text(root, "Button Replay/Text", "game_complete.button_replay");
 
 		GameObject input = Child(root, "Input");

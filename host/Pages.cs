@@ -51,7 +51,7 @@ public static partial class Scenes
 		Text(Button(page.transform, "Reset Game/Button Reset", page, "ResetClick").transform, "Text", "settings.reset");
 		Text(page.transform, "Reset Game/Confirm/Title", "settings.reset_confirm");
 		Text(Button(page.transform, "Reset Game/Confirm/Deny Button", page, "ConfirmDenyClick").transform, "Text", "general.quit.button.(@id==no).label");
-		Child(page.transform, "Reset Game/Confirm/Confirm Button").AddComponent<BoxCollider>();
+		Button(page.transform, "Reset Game/Confirm/Confirm Button", MonoSingleton<SaveGameManager>.instance.gameObject, "NewGame");
 		Text(page.transform, "Reset Game/Confirm/Confirm Button/Text", "general.quit.button.(@id==yes).label");
 	}
 

@@ -50,6 +50,13 @@ public class SaveGameManager : MonoSingleton<SaveGameManager>
 		PlayerPrefs.Save();
 	}
 
+	// Reset on the settings page and Replay at the game's end: the city and its scene are forgotten, the first scene loads.
+	public void NewGame() {
+		PlayerPrefs.SetString(KEY_CITY, "{}");
+		SetCurrentScene(string.Empty);
+		SimplePreloader.LoadScene(firstScene);
+	}
+
 	public void LoadGameComplete() {
 		isLoadingGame = false;
 	}
