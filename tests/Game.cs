@@ -23,10 +23,12 @@ public static class Game
 		Scenes.Start();
 	}
 
-	// A new player's way to the City: the choose page, then the intro's skip button.
-	public static void ToCity(string name = "Kari")
+	// A new player's way to the City: the choose page (of a fresh start, or one already open), then the intro's skip button.
+	public static void ToCity(string name = "Kari", bool isFreshStart = true)
 	{
-		Start();
+		if (isFreshStart) {
+			Start();
+		}
 		Run("wait 3", "click /Root/GUI/Choose Page/Person Female", "wait 2", "type /Root/GUI/Choose Page/Input " + name, "wait 2",
 			"click /Root/GUI/Choose Page/Color Picker/You/Colour 3", "wait 1", "click /Root/GUI/Choose Page/Button Next", "wait 2",
 			"click /Root/GUI/Choose Page/Button Next", "wait 3", "click /Intro/Skip Button", "wait 8");

@@ -57,6 +57,30 @@ public class PageTests
 	}
 
 	[Fact]
+	public void ResetStartsANewCityFromTheChoosePageAndARestartDoesNotResumeTheOldOne()
+	{
+		Game.ToCity();
+		Game.SkipTutorial();
+		// the old city, at top speed until the campaign's ultimatum in april, which saves it as it closes
+		string speed = "click /Root/GUI/TopBar/Button Speed";
+		Game.Run(speed, speed, speed, speed, "wait 15", "click /Root/GUI/Ultimatum Popup(Clone)/Options/Option 1", "wait 1",
+			"click /Root/GUI/Ultimatum Popup(Clone)/Button Standard", "wait 2");
+		Assert.Contains("/Root/GUI/TopBar/Text Date: april 2015", Game.Screen());
+
+		Game.Run("click /Root/GUI/TopBar/Button Settings", "wait 2", "click " + SETTINGS + "/Reset Game/Button Reset", "wait 1",
+			"click " + SETTINGS + "/Reset Game/Confirm/Confirm Button", "wait 8");
+		Assert.Contains("/Root/GUI/Choose Page/0 Title: Velg din ordfører", Game.Screen());
+
+		// a new city; the player quits during its first news, before it is saved, and the next start is not the old city
+		Game.ToCity("Ola", false);
+		Game.Restart();
+		Game.Run("wait 8");
+		Game.SkipTutorial();
+		Assert.Contains("/Root/GUI/TopBar/Text Date: januar 2015", Game.Screen());
+		Assert.Contains("/Root/GUI/TopBar/Money/Text: $ 250 000", Game.Screen());
+	}
+
+	[Fact]
 	public void AnEmptyNameKeepsTheOldOne()
 	{
 		Game.ToCity();
