@@ -1,5 +1,5 @@
-// Stand-in for PlayMaker (HutongGames.PlayMaker): FSM variables, the actions' base class and the PlayMakerFSM component. The state
-// machines themselves were assets of the scenes, which are not here, so an Fsm has no states: events and starts change nothing.
+// Stand-in for PlayMaker (HutongGames.PlayMaker): FSM variables, the actions' base class, the state machine (named states with their
+// actions and their transitions, event name to state) and the PlayMakerFSM component, which starts its machine when it starts.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -40,9 +40,30 @@ namespace HutongGames.PlayMaker {
 		public void Finish() { }
 	}
 
+	public class FsmState {
+		public string Name;
+		public FsmStateAction[] Actions = new FsmStateAction[0];
+		public Dictionary<string, string> Transitions = new Dictionary<string, string>();
+	}
+
 	public class Fsm {
-		public void Event(string eventName) { }
-		public void Start() { }
+		public string StartState;
+		public FsmState[] States;
+		FsmState active;
+
+		// Enters the start state.
+		public void Start() { Enter(StartState); }
+
+		// Follows the current state's transition for the event, if it has one.
+		public void Event(string eventName) {
+			string next;
+			if (active != null && active.Transitions.TryGetValue(eventName, out next)) Enter(next);
+		}
+
+		void Enter(string name) {
+			active = Array.Find(States, s => s.Name == name);
+			foreach (FsmStateAction action in active.Actions) action.OnEnter();
+		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -53,4 +74,6 @@ namespace HutongGames.PlayMaker {
 
 public class PlayMakerFSM : MonoBehaviour {
 	public HutongGames.PlayMaker.Fsm Fsm = new HutongGames.PlayMaker.Fsm();
+
+	void Start() { Fsm.Start(); }
 }
