@@ -1,11 +1,14 @@
-// Stand-in for NGUI's UICamera: delivers the host's clicks and drags to a GameObject as NGUI does and keeps the current camera, the last hit,
-// the hovered and the selected object.
+// Stand-in for NGUI's UICamera: delivers the host's clicks (a second one on the same object within 0.35 s also as a double click) and drags
+// to a GameObject, and each event to the generic event handler as well, as NGUI does; keeps the current camera, the last hit, the hovered
+// and the selected object.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour {
 	public static Camera currentCamera;
 	public static RaycastHit lastHit;
-	static GameObject hovered, selected;
+	public static GameObject genericEventHandler;
+	static GameObject hovered, selected, clicked;
+	static float clickTime;
 
 	// The selection change tells the old object OnSelect(false) and the new one OnSelect(true).
 	public static GameObject selectedObject {
@@ -35,6 +38,9 @@ public class UICamera : MonoBehaviour {
 		Notify(go, "OnPress", true);
 		Notify(go, "OnPress", false);
 		Notify(go, "OnClick", null);
+		if (clicked == go && Time.realtimeSinceStartup < clickTime + 0.35f) Notify(go, "OnDoubleClick", null);
+		clicked = go;
+		clickTime = Time.realtimeSinceStartup;
 		selectedObject = go;
 	}
 
@@ -57,6 +63,8 @@ public class UICamera : MonoBehaviour {
 	}
 
 	static void Notify(GameObject go, string message, object arg) {
-		if (go != null && go.activeInHierarchy) go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+		if (go == null || !go.activeInHierarchy) return;
+		go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+		if (genericEventHandler != null && genericEventHandler != go) genericEventHandler.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 	}
 }
