@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 
 // The City scene: the managers with their inspector values, the city's buildings and plots, and the GUI.
@@ -36,6 +38,7 @@ public static partial class Scenes
 			typeof(InputManager) }) {
 			managers.AddComponent(type);
 		}
+		UICamera.genericEventHandler = managers;	// InputManager hears the clicks on the world
 		Child(managers.transform, "TutorialManager").AddComponent<TutorialManager>();	// its own object: Destroy() takes it away
 		managers.GetComponent<NightModeManager>().nightmodeObjects = new GameObject[1];
 		BuildingManager buildingManager = managers.AddComponent<BuildingManager>();
@@ -59,6 +62,7 @@ public static partial class Scenes
 		managers.AddComponent<BoatManager>().boatObject = Periods(city.transform, "Boats");
 		managers.GetComponent<RoadManager>().namePrefix = managers.GetComponent<NatureManager>().namePrefix = "Period ";
 		managers.GetComponent<VehicleManager>().namePrefix = managers.GetComponent<BoatManager>().namePrefix = "Period ";
+		Ferry(city.transform);
 
 		Transform gui = BuildCityGui(managers);
 		CityIncidents(managers, gui);
@@ -141,6 +145,18 @@ public static partial class Scenes
 		signs.coveragePrefab = Prefab("Prefabs/Signs/Coverage Sign", typeof(CoverageSign), sign => SignStates(sign, typeof(CoverageSign.COVERAGE_STATES)));
 		signs.incidentPrefab = Prefab("Prefabs/Signs/Incident Sign", typeof(IncidentSign), sign => SignStates(sign, typeof(INCIDENT_MARKER_STATES)));
 		Engine.Complete(go);
+	}
+
+	// A boat whose state machine sounds its horn when it is clicked.
+	private static void Ferry(Transform city)
+	{
+		GameObject ferry = Child(city, "Boats/Period 1/Ferry");
+		ferry.AddComponent<BoxCollider>();
+		FsmStateAction horn = new PlaySoundEffect { song = new FsmString { Value = "Environment/Boat_horn" } };
+		ferry.AddComponent<PlayMakerFSM>().Fsm = new Fsm { StartState = "Idle", States = new[] {
+			new FsmState { Name = "Idle", Transitions = { { "CLICKED", "Horn" } } },
+			new FsmState { Name = "Horn", Actions = new[] { horn }, Transitions = { { "CLICKED", "Horn" } } }
+		} };
 	}
 
 	private static GameObject Periods(Transform city, string name)

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 
 // The scenes' part that Unity's scene files play: each scene's root objects, with the components and
@@ -98,6 +100,8 @@ public static partial class Scenes
 		GameObject page = Child(gui, "Choose Page");
 		ChoosePage choose = page.AddComponent<ChoosePage>();
 		choose.nextScene = "Intro";
+		FsmStateAction music = new PlayMusic { song = new FsmString { Value = "Menu_loop" } };
+		new GameObject("Music").AddComponent<PlayMakerFSM>().Fsm = new Fsm { StartState = "Play", States = new[] { new FsmState { Name = "Play", Actions = new[] { music } } } };
 
 		Text(page.transform, "0 Title", "choose.title");
 		Child(page.transform, "1 Title").AddComponent<tk2dTextMesh>();

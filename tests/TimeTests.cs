@@ -1,5 +1,3 @@
-using HutongGames.PlayMaker;
-using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
@@ -132,23 +130,18 @@ public class TimeTests
 	}
 
 	[Fact]
-	public void ANewSongFadesInAsTheCitysMusicFadesOutAndTheMuteButtonSilencesIt()
+	public void AClickOnTheFerrySoundsItsHornAndTheMuteButtonSilencesTheCitysMusic()
 	{
 		Game.ToCity();
 		Game.SkipTutorial();
 		AudioSource city = AudioSourceController.Music.Find(s => s.clip == Resources.Load("Audio/Music/" + GameManager.MUSIC_FILENAME));
 		Assert.Equal(1, city.volume);
 
-		PlayMusic action = new PlayMusic { song = new FsmString { Value = "Election_win" }, fadeTime = 2 };
-		action.OnEnter();
-		Game.Run("wait 3");
-		AudioSource election = AudioSourceController.Music.Find(s => s.clip == Resources.Load("Audio/Music/Election_win"));
-		Assert.NotSame(city, election);
-		Assert.Equal(1, election.volume);
-		Assert.Equal(0, city.volume);
+		Game.Run("click /City/Boats/Period 1/Ferry");
+		Assert.Contains(AudioSourceController.Effects, s => s.clip == Resources.Load("Audio/Environment/Boat_horn"));
 
 		Game.Run("click " + TOPBAR + "/Button Music Mute");
-		Assert.Equal(0, election.volume);
+		Assert.Equal(0, city.volume);
 		Assert.True(Engine.FindPath(TOPBAR + "/Button Music").activeSelf);
 	}
 }
