@@ -38,7 +38,7 @@ public class SaveTests
 			Game.Run("wait 1");
 		}
 		string path = Engine.PathOf(popup.gameObject);
-		Game.Run("wait 1");
+		Game.Run("wait 2");	// a popup may open a moment after it is made
 		if (popup is UltimatumPopup) {
 			Game.Run("click " + path + "/Options/Option 1", "wait 1");
 		}
