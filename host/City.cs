@@ -46,8 +46,9 @@ public static partial class Scenes
 		buildingManager.namePrefix = "Period ";
 		foreach (Transform period in buildings.transform) {
 			foreach (Transform plot in period) {
-				if (plot.GetComponent<NewBuilding>() != null && plot.GetComponent<NewBuilding>().isAvailable) {
-					buildingManager.plotsReleaseOrder.Add(plot.GetComponent<NewBuilding>());
+				NewBuilding newBuilding = plot.GetComponent<NewBuilding>();
+				if (newBuilding != null && newBuilding.isAvailable) {
+					buildingManager.plotsReleaseOrder.Add(newBuilding);
 				}
 			}
 		}

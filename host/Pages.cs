@@ -18,7 +18,7 @@ public static partial class Scenes
 			Text(page.transform, "Button Tab " + tab + "/Text", path + ".label");
 			Child(page.transform, "Scroll Content/Content Tab " + tab).AddComponent<Tab>().pathID = path + ".body";
 		}
-		Slider slider = SliderParts(page.transform, "Slider", SliderThumb.Direction.Y, new Vector3(30, 1, 1000));
+		Slider slider = SliderParts<Slider>(page.transform, "Slider", SliderThumb.Direction.Y, new Vector3(30, 1, 1000));
 		slider.startPercent = 0;
 		slider.callbackTarget = page;
 		slider.callbackFunction = "UpdateSlider";
@@ -37,9 +37,9 @@ public static partial class Scenes
 		input.AddComponent<InputField>();
 
 		Text(page.transform, "Edit Music Volume/Title", "settings.music");
-		SliderParts(page.transform, "Edit Music Volume/Slider", SliderThumb.Direction.X, new Vector3(400, 1, 30));
+		SliderParts<Slider>(page.transform, "Edit Music Volume/Slider", SliderThumb.Direction.X, new Vector3(400, 1, 30));
 		Text(page.transform, "Edit Effects Volume/Title", "settings.effects");
-		SliderParts(page.transform, "Edit Effects Volume/Slider", SliderThumb.Direction.X, new Vector3(400, 1, 30));
+		SliderParts<Slider>(page.transform, "Edit Effects Volume/Slider", SliderThumb.Direction.X, new Vector3(400, 1, 30));
 
 		Text(page.transform, "Edit Language/Title", "choose.headline_language");
 		foreach (string lang in new[] { "No", "Nyno" }) {
@@ -56,9 +56,9 @@ public static partial class Scenes
 	}
 
 	// A slider: its track (the thumb's bounds, scale = size) and the thumb a player drags.
-	private static Slider SliderParts(Transform parent, string path, SliderThumb.Direction direction, Vector3 size)
+	private static T SliderParts<T>(Transform parent, string path, SliderThumb.Direction direction, Vector3 size) where T : Slider
 	{
-		Slider slider = Child(parent, path).AddComponent<Slider>();
+		T slider = Child(parent, path).AddComponent<T>();
 		Transform track = slider.transform.Find("Background");
 		track.localScale = size;
 		GameObject thumb = Child(slider.transform, "Thumb");

@@ -31,11 +31,9 @@ public static partial class Scenes
 			CharacterParts(Child(pole.transform, "Character You/Male").AddComponent<Character>(), "Mayor Male");
 			CharacterParts(Child(pole.transform, "Character You/Female").AddComponent<Character>(), "Mayor Female");
 			CharacterParts(Child(pole.transform, "Character Opponent/Character A Opponent Man").AddComponent<Character>(), "Opponent");
-			LineupSlider slider = Child(page.transform, "Slider").AddComponent<LineupSlider>();
+			LineupSlider slider = SliderParts<LineupSlider>(page.transform, "Slider", SliderThumb.Direction.X, new Vector3(400, 1, 30));
 			slider.panel = page.transform.Find("Panel");
 			slider.startPercent = 50;
-			slider.transform.Find("Background").localScale = new Vector3(400, 1, 30);	// the track: the thumb's bounds, as SliderParts sizes it
-			Child(slider.transform, "Thumb").AddComponent<SliderThumb>().boundsObject = slider.transform.Find("Background");
 		});
 	}
 
