@@ -57,6 +57,21 @@ public class PageTests
 	}
 
 	[Fact]
+	public void MutedMusicStopsOnPauseAndTheNextTrackStartsMuted()
+	{
+		Game.ToCity();
+		Game.SkipTutorial();
+		Game.Run("click /Root/GUI/TopBar/Button Music Mute", "click /Root/GUI/TopBar/Button Pause", "wait 2");
+		Assert.False(MusicController.instance.isPlaying);
+
+		// the reset's choose page plays its own track
+		Game.Run("click /Root/GUI/TopBar/Button Settings", "wait 2", "click " + SETTINGS + "/Reset Game/Button Reset", "wait 1",
+			"click " + SETTINGS + "/Reset Game/Confirm/Confirm Button", "wait 8");
+		Assert.Contains("/Root/GUI/Choose Page/0 Title: Velg din ordfører", Game.Screen());
+		Assert.All(AudioSourceController.Music, source => Assert.Equal(0, source.volume));
+	}
+
+	[Fact]
 	public void ResetStartsANewCityFromTheChoosePageAndARestartDoesNotResumeTheOldOne()
 	{
 		Game.ToCity();

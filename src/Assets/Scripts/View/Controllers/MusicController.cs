@@ -272,7 +272,7 @@ public class MusicController : MonoSingleton<MusicController>
         if (clip != null)
         {
             // Apply stuff to the sound
-            obj.source.volume = obj.volume;
+            obj.source.volume = obj.volume * _masterVolume;
             obj.source.time = 0;
             obj.elapsedTime = 0;
 
@@ -305,7 +305,7 @@ public class MusicController : MonoSingleton<MusicController>
         float start = obj.source.volume;
         float end   = 0;
         float i     = 0;
-        float step  = start / fadeTime;
+        float step  = 1 / fadeTime;
 
         while (i <= 1)
         {
@@ -337,7 +337,7 @@ public class MusicController : MonoSingleton<MusicController>
         float start = obj.source.volume;
         float end   = obj.volume * _masterVolume;
         float i     = 0;
-        float step  = end / fadeTime;
+        float step  = 1 / fadeTime;
 
         while (i <= 1)
         {
