@@ -73,7 +73,7 @@ public class MusicController : MonoSingleton<MusicController>
             SoundControllerObject obj = _objects[i];
             if (!obj.source)
                 continue;
-            if (!obj.source.clip)
+            if (!obj.source.clip || (obj != _currentObject && !obj.isFadingOut))
                 continue;
 
             if (!obj.source.isPlaying || obj.source.time >= obj.source.clip.length)
@@ -91,7 +91,7 @@ public class MusicController : MonoSingleton<MusicController>
         float timeSinceLastCall = Time.realtimeSinceStartup - _lastPlayCallTime;
         if(timeSinceLastCall < 0.1f)
         {
-            StartCoroutine( DelayedPlay(0.1f, filename, fadeTime, volume));
+            StartCoroutine( DelayedPlay(0.1f, filename, fadeTime, volume, loopTime, startTime));
             return;
         }
 
@@ -128,7 +128,7 @@ public class MusicController : MonoSingleton<MusicController>
 
                 float dif = 1 - obj.source.volume / (volume * _masterVolume);
                 if (dif > 0)
-                    StartCoroutine(FadeInEnum(obj, dif));
+                    StartCoroutine(FadeInEnum(obj, fadeTime * dif));
 
                 hasAssigned = true;
                 break;
@@ -289,11 +289,11 @@ public class MusicController : MonoSingleton<MusicController>
         source.Play();
     }
 
-    IEnumerator DelayedPlay(float delay, string filename, float fadeTime = DEFAULT_FADE_TIME, float volume = -1)
+    IEnumerator DelayedPlay(float delay, string filename, float fadeTime = DEFAULT_FADE_TIME, float volume = -1, float loopTime = 0, float startTime = -1)
     {
         if (delay > 0)
             yield return new WaitForSeconds(delay);
-        Play(filename, fadeTime, 0, volume);
+        Play(filename, fadeTime, loopTime, volume, startTime);
         yield return null;
     }
 
