@@ -120,6 +120,9 @@ public class BuildingTests
 		Game.Run("click " + PANEL + "/Button Upgrade", "wait 10");
 		Assert.Equal(2, school.currentLevel);
 		Assert.Equal(money - 100000, Money);
+		// by day the new level's window lights stay off
+		Assert.True(GameManager.instance.isPlaying);
+		Assert.False(Part(school, "SCHOOL Lights(Clone)/Level 2").activeSelf);
 
 		money = Money;
 		float worn = school.deterioratePercent;

@@ -59,6 +59,9 @@ public class SaveTests
 		Game.Run("wait 5");
 		school = Engine.FindPath(SCHOOL).GetComponent<Building>();
 		Assert.Equal(isBurningOrCriming, school.CheckForFireCrime());
+		// resumed at night, paused: its level's window lights are on
+		Assert.False(MonoSingleton<GameManager>.instance.isPlaying);
+		Assert.True(Engine.FindPath(SCHOOL + "/SCHOOL Lights(Clone)/Level 2").activeSelf);
 		if (isBurningOrCriming) {
 			Game.Run("click " + SCHOOL + "/Collider");	// the player puts it out first
 		}

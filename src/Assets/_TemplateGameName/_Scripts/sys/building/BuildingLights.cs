@@ -73,7 +73,7 @@ public class BuildingLights : MonoBehaviour {
 		}
 		
 		// only turn on the building lights when nightmode
-		if (_isPlaying) {
+		if (!_isPlaying) {
 			_currentLevelLights.gameObject.SetActive(true);
 		}
 		
