@@ -64,7 +64,7 @@ public class Car : MonoBehaviour
 		iTween.MoveTo(_body.gameObject, iTween.Hash("y", yDest, "time", speed,
 		                                       "islocal", true, "easetype", iTween.EaseType.linear,
 		                                       "oncomplete", "AnimateBody", "oncompletetarget", gameObject));
-		iTween.RotateTo(_body.gameObject, iTween.Hash("z", Random.Range(-1, 1), "time", speed, "islocal", true, "easetype", iTween.EaseType.linear));
+		iTween.RotateTo(_body.gameObject, iTween.Hash("z", Random.Range(-1, 2), "time", speed, "islocal", true, "easetype", iTween.EaseType.linear));
 
 		AnimateWheel(_wheelFront, yDest, speed);
 		AnimateWheel(_wheelBack, yDest, speed);

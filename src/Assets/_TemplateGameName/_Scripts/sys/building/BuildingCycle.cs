@@ -14,7 +14,7 @@ public class BuildingCycle : MonoBehaviour {
 	void Start() {
 		_currentSprite = GetComponent<tk2dSprite>();
 		
-		_currentBuildingIdIndex = Random.Range(0, buildingIDs.Length-1);
+		_currentBuildingIdIndex = Random.Range(0, buildingIDs.Length);
 		_spriteBaseName = buildingIDs[_currentBuildingIdIndex];
 		
 		_currentLevel = Random.Range(1, 3);

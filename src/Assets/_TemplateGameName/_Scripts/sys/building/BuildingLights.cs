@@ -96,7 +96,7 @@ public class BuildingLights : MonoBehaviour {
 			if (offCount < 1) offCount = 1;
 			int n = Random.Range(1, offCount);
 			for (int i = 0; i < n; i++) {
-				int rndIndex = Random.Range(0, lights.Count-1);
+				int rndIndex = Random.Range(0, lights.Count);
 				Transform light = lights[rndIndex];
 				light.gameObject.SetActive(false);
 				lights.RemoveAt(rndIndex);
@@ -106,7 +106,7 @@ public class BuildingLights : MonoBehaviour {
 			if (offCount < 1) offCount = 1;
 			n = Random.Range(0, offCount);
 			for (int i = 0; i < n; i++) {
-				int rndIndex = Random.Range(0, lights.Count-1);
+				int rndIndex = Random.Range(0, lights.Count);
 				Transform light = lights[rndIndex];
 				light.gameObject.SetActive(false);
 				StartCoroutine("Blink", light);
@@ -115,7 +115,7 @@ public class BuildingLights : MonoBehaviour {
 		} else if (_currentState == BuildingConfig.STATE_RUNDOWN) {
 			int n = Random.Range(1, Mathf.RoundToInt(numLights*0.5f) + 1);
 			for (int i = 0; i < n; i++) {
-				int rndIndex = Random.Range(0, lights.Count-1);
+				int rndIndex = Random.Range(0, lights.Count);
 				Transform light = lights[rndIndex];
 				light.gameObject.SetActive(false);
 				lights.RemoveAt(rndIndex);
@@ -123,7 +123,7 @@ public class BuildingLights : MonoBehaviour {
 			
 			n = Random.Range(0, Mathf.RoundToInt(numLights*0.05f) + 1);
 			for (int i = 0; i < n; i++) {
-				int rndIndex = Random.Range(0, lights.Count-1);
+				int rndIndex = Random.Range(0, lights.Count);
 				Transform light = lights[rndIndex];
 				light.gameObject.SetActive(false);
 				StartCoroutine("Blink", light);
