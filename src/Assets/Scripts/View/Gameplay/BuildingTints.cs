@@ -51,7 +51,7 @@ public class BuildingTints : MonoBehaviour
         if (_isSelected)
             return;
 
-        _isHovering = true;
+        _isHovering = isOver;
 
         iTween.Stop(_sprite.gameObject);
 
