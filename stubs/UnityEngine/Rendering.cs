@@ -74,6 +74,7 @@ namespace UnityEngine {
 
 	public class ParticleSystem : Component {
 		public float duration = 5;
+		public float startLifetime = 5;
 		public void Play() { }
 		public void Stop() { }
 	}

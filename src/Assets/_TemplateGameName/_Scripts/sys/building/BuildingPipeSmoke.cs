@@ -17,6 +17,7 @@ public class BuildingPipeSmoke : MonoBehaviour {
 				pi.DestroyParticles();
 			}	
 		}
+		_currentStateObj = null;
 		
 		// find level
 		Transform curLevelObj = null;

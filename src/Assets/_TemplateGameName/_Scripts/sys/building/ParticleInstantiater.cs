@@ -26,7 +26,7 @@ public class ParticleInstantiater : MonoBehaviour {
 		
 		if (!notify) return;
 		_stopTarget = target;
-		Invoke("StopParticlesComplete", _system.duration);
+		Invoke("StopParticlesComplete", _system.startLifetime);
 	}
 	
 	public void DestroyParticles() {
