@@ -23,7 +23,10 @@ public class ScriptManager : MonoSingleton<ScriptManager>
 
 	// The game only goes online for the highscore list: connected when its server answers.
 	public bool IsInternetConnected() {
-		return Application.internetReachability != NetworkReachability.NotReachable && string.IsNullOrEmpty(new WWW(baseURL + "list").error);
+		if (Application.internetReachability == NetworkReachability.NotReachable) return false;
+		WWW www = new WWW(baseURL + "list");
+		while (!www.isDone) {}
+		return string.IsNullOrEmpty(www.error);
 	}
 
 	public void GetHighscore(string entryId = null) {
