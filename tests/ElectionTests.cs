@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Reflection;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
@@ -216,6 +217,11 @@ public class ElectionTests : IDisposable
 		Game.Run("wait 3");
 		Assert.Contains(COMPLETE + "/Input/Label: Dette navnet er ikke tillatt.", Game.Screen());
 		Assert.False(Engine.FindPath(COMPLETE + "/Highscore").activeSelf);
+
+		// the player submits again, with a name the server takes: the list is shown, and no reply's handler is left behind
+		Game.Run("type " + COMPLETE + "/Input Ola", "wait 5");
+		Assert.Single(Rows(COMPLETE + "/Highscore"));
+		Assert.Null(typeof(ScriptManager).GetField("addEntryCallback", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ScriptManager.instance));
 	}
 
 	[Fact]

@@ -452,6 +452,8 @@ public class GameCompletePage : Page
 
 	private void AddEntryComplete(string text)
 	{
+		ScriptManager.instance.addEntryCallback -= AddEntryComplete;
+
 		if(text.Contains("<error>"))
 		{
 			_input.SetErrorLabel(GuiTextManager.instance.GetGameCompleteError());
