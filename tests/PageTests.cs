@@ -22,6 +22,10 @@ public class PageTests
 		Assert.Contains(HELP + "/Scroll Content/Content Tab 2/Text: Klikk på en ledig tomt", Game.Screen());
 		Assert.True(tab2.localPosition.y > 0);
 
+		// another tab starts at its top: the slider's progress bar goes back to zero with its thumb
+		Game.Run("click " + HELP + "/Button Tab 1", "wait 1");
+		Assert.Equal(0, Engine.FindPath(HELP + "/Slider/Progress").transform.localScale.x);
+
 		Game.Run("click " + HELP + "/Button Close Red", "wait 2");
 		Assert.Null(Engine.FindPath(HELP));
 		Assert.True(GameManager.instance.isPlaying);

@@ -47,8 +47,7 @@ public class Slider : MonoBehaviour
 	
 	public void Reset()
 	{
-		currentPerc = 0;
-		_thumb.SetupStartPos(0f);
+		UpdatePerc(0f, true);
 	}
 	
 	virtual public float UpdatePerc(float perc, bool isSetup = false)
