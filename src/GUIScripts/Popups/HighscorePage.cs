@@ -58,7 +58,7 @@ public class HighscorePage : Page
 		
 		XMLNodeList highscoreEntries = root.GetNodeList ("highscores.top10.entry");
 		
-		int count = highscoreEntries.Count;
+		int count = highscoreEntries == null ? 0 : highscoreEntries.Count;
 		int totalEntries = count;
 		
 		Transform h = transform.Find("Highscore");
@@ -82,6 +82,11 @@ public class HighscorePage : Page
 			}
 			
 			item.Setup (node, i, posY);
+		}
+		
+		if (count == 0)
+		{
+			Destroy (entry);
 		}
 		
 		h.gameObject.SetActive(true);
