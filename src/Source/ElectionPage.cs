@@ -87,7 +87,7 @@ public class ElectionPage : Page {
 	public override void Open(float delay = 0) {
 		MonoSingleton<GameManager>.instance.Pause(false, false);
 		MonoSingleton<GuiManager>.instance.HideGUIElements();
-		if(_playerTargetPerc >= 0.5f) {
+		if(_playerTargetPerc > 0.5f) {
 			MonoSingleton<MusicController>.instance.Play(MUSIC_WIN, 3, MUSIC_WIN_LOOPTIME);
 		} else {
 			MonoSingleton<MusicController>.instance.Play(MUSIC_LOOSE, 3, MUSIC_LOOSE_LOOPTIME);

@@ -56,6 +56,7 @@ public class LineupPage : Page
         {
 			//Replace the first person with the mayor
 			count = population;
+			grid_x = LineupPerson.BG_WIDTH * (count - 1) * -0.5f;
 			_personalities[0] = PeopleManager.instance.GetPersonalityByID ("MAYOR");
         }
         

@@ -386,7 +386,11 @@ public class TutorialPopup : Popup
 	private void SetupCharacter(XMLNode node)
 	{
 		// Check to see if there is already a charcter
-		if (_char != null) return;
+		if (_char != null)
+		{
+			_char.SetHappiness( node.GetValue("personHappiness._text") );
+			return;
+		}
 		
 		string id = node.GetValue("person._text");
 		if (id == null) return;

@@ -111,7 +111,7 @@ public class NewsCloseButton : MonoBehaviour
 				"from",
 				this._cross.color,
 				"to",
-				new Color(255f, 255f, 255f, 255f),
+				new Color(1f, 1f, 1f, 1f),
 				"name",
 				value,
 				"time",

@@ -222,7 +222,7 @@ public class Popup : MonoBehaviour
 			
 			foreach (Transform child in _image.transform)
 			{
-				DestroyImmediate(child.gameObject);	
+				Destroy(child.gameObject);	
 			}
 		}	
 	}

@@ -83,4 +83,9 @@ public class InfoTooltip : MonoBehaviour
     {
         _bubble.gameObject.SetActive(false);
     }
+
+    void OnDestroy()
+    {
+        currentTooltips.Remove(this);
+    }
 }
