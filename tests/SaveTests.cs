@@ -78,6 +78,36 @@ public class SaveTests
 		Assert.Equal(topBar + "/Root/GUI/Building Panel(Clone)/Text Level: Nivå 2\n/Root/GUI/Building Panel(Clone)/Text Type: Skole\n", Shown());
 	}
 
+	// Wages raised over the months and a burglary going on are there in the resumed city, and a click sends the police.
+	[Fact]
+	public void ACityResumedDuringABurglaryKeepsItsWagesAndItsSiren()
+	{
+		Game.ToCity();
+		Game.SkipTutorial();
+		Game.Run("click /City/Buildings/Period 1/New Building - 1.1 School/Collider", "wait 1",
+			"click /Root/GUI/Choose Building Panel(Clone)/Button Item 1", "wait 2");
+		MonoSingleton<MoneyManager>.instance.SetAvgWage(0.1f, 2);	// as an incident raises the wages
+		Game.Run("wait 31");
+		float wage = MonoSingleton<MoneyManager>.instance.avgWage;
+		Assert.True(wage > 240f);
+
+		// the burglary's popup saves the city as it closes
+		MonoSingleton<IncidentManager>.instance.TriggerIncident("CRIME_SOMEWHERE");
+		Game.Run("wait 2", "click /Root/GUI/Info Popup(Clone)/Button Standard", "wait 1");
+		Assert.True(Engine.FindPath(SCHOOL).GetComponent<Building>().CheckForFireCrime());
+
+		Game.Restart();
+		Game.Run("wait 5");
+		Building school = Engine.FindPath(SCHOOL).GetComponent<Building>();
+		Assert.Equal(wage, MonoSingleton<MoneyManager>.instance.avgWage);
+		Assert.True(school.CheckForFireCrime());
+		Assert.NotNull(Engine.FindPath(SCHOOL + "/Police Siren(Clone)"));
+		Game.Run("click " + SCHOOL + "/Collider", "wait 1");
+		Assert.False(school.CheckForFireCrime());
+		Assert.Null(Engine.FindPath(SCHOOL + "/Police Siren(Clone)"));
+		Assert.NotEqual(MonoSingleton<BuildingConfig>.instance.deteriorateFire, school.deteriorater.rate);
+	}
+
 	[Fact]
 	public void APlayerWhoLeftDuringTheIntroComesBackToItWithTheChoicesOfTheChoosePage()
 	{

@@ -194,6 +194,10 @@ public class Building : MonoBehaviour
         {
             StartFire(true);
         }
+        if (_isCriming)
+        {
+            StartCrime(true);
+        }
 
         _sprite = GetComponent<tk2dSprite>();
         _spriteBaseName = buildingType.ToString().ToLower();
@@ -391,13 +395,16 @@ public class Building : MonoBehaviour
     #endregion
 
     #region Crime methods
-    public void StartCrime()
+    public void StartCrime(bool isInternal = false)
     {
         _isCriming = true;
         var go = Instantiate(Resources.Load("Prefabs/Building/Police Siren")) as GameObject;
         go.transform.parent = transform;
         go.transform.localPosition = Vector3.zero;
         _siren = go.GetComponent<BuildingSiren>();
+
+        if (isInternal)
+            return;
 
         _deteriorater.SetPercent(BuildingConfig.instance.stateMinPercRundown - 1);
         _deteriorater.SetRate(BuildingConfig.instance.deteriorateFire);

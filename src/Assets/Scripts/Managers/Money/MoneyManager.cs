@@ -314,6 +314,7 @@ public class MoneyManager : MonoSingleton<MoneyManager>
         node["MoneyManager"]["businessTaxOffsetPerc"].AsFloat = businessTaxOffsetPerc;
         node["MoneyManager"]["mvaTaxOffsetPerc"].AsFloat = mvaTaxOffsetPerc;
         node["MoneyManager"]["totalIncomeOffsetPerc"].AsFloat = totalIncomeOffsetPerc;
+        node["MoneyManager"]["avgWage"].AsFloat = avgWage;
         node["MoneyManager"]["budgetHappinessPerc"].AsFloat = _budgetHappinessPerc;
         node["MoneyManager"]["currentMonthIndex"].AsInt = _currentMonthIndex;
         node["MoneyManager"]["currentMaintenanceBudget"].AsInt = _currentMaintenanceBudget;
@@ -396,6 +397,7 @@ public class MoneyManager : MonoSingleton<MoneyManager>
         businessTaxOffsetPerc = node["MoneyManager"]["businessTaxOffsetPerc"].AsFloat;
         mvaTaxOffsetPerc = node["MoneyManager"]["mvaTaxOffsetPerc"].AsFloat;
         totalIncomeOffsetPerc = node["MoneyManager"]["totalIncomeOffsetPerc"].AsFloat;
+        avgWage = node["MoneyManager"]["avgWage"].AsFloat;
         _budgetHappinessPerc = node["MoneyManager"]["budgetHappinessPerc"].AsFloat;
         _currentMonthIndex = node["MoneyManager"]["currentMonthIndex"].AsInt;
         _currentMaintenanceBudget = node["MoneyManager"]["currentMaintenanceBudget"].AsInt;
