@@ -159,7 +159,7 @@ public class BuildingConfig : MonoSingleton<BuildingConfig> {
 					if (!bu.CheckForFireCrime()) buildings.Add(bu);
 				}
 			}
-			return buildings[ Random.Range(0, buildings.Count)];
+			if (buildings.Count > 0)	return buildings[ Random.Range(0, buildings.Count)];
 			
 		} else if (buildingType == "house") {
 			buildings = _houseObj.buildings;
@@ -181,7 +181,8 @@ public class BuildingConfig : MonoSingleton<BuildingConfig> {
 			}
 		}
 		
-		// check if this building is on fire already
+		// check if this building is on fire already (on a copy: the config's list stays whole)
+		buildings = new List<Building>(buildings);
 		numConfigs = buildings.Count;
 		for (int i = numConfigs-1; i >= 0; i--) {
 			Building building = buildings[i];
