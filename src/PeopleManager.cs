@@ -494,7 +494,7 @@ public class PeopleManager : MonoSingleton<PeopleManager>
 	{
 		if (_peopleByPersonalityType.ContainsKey (type)) {
 			List <Personality> pc = _peopleByPersonalityType [type];
-			Personality p = pc [0];
+			Personality p = pc.FirstOrDefault ();
 			if (p != null) {
 				p.isActiveFromTheStart = true;
 				return;

@@ -151,6 +151,9 @@ public class IncidentManager : MonoSingleton<IncidentManager>
 
     public bool CheckForIncidentAtTimePercent(float currentPercent)
     {
+        if (_hasReachedEnd)
+            return false;
+
         KeyValuePair<int, float> kvp = _sortedDict.ElementAt(_currentDictIndex);
 
         if (currentPercent >= kvp.Value)
