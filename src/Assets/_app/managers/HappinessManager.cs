@@ -196,6 +196,11 @@ public class HappinessManager : MonoSingleton <HappinessManager>
 					
 										if (obj.delayCounter == 0) {
 												_generalHappinessPerc -= obj.changeValue * obj.monthCounter;
+
+												// a permanent change (-1) is applied once and is done
+												if (obj.monthCounter == -1) {
+														_genHappinessList.RemoveAt (i);
+												}
 										}
 					
 								} else {

@@ -245,9 +245,10 @@ public class MoneyManager : MonoSingleton<MoneyManager>
             return;
         }
 
+        // a permanent change (-1) after a delay is applied once, when the delay is over
         ChangeObj changeObj = new ChangeObj();
-        changeObj.changeValue = change / numMonths;
-        changeObj.monthCounter = numMonths;
+        changeObj.changeValue = change / System.Math.Abs(numMonths);
+        changeObj.monthCounter = System.Math.Abs(numMonths);
         changeObj.delayCounter = numMonthsDelay;
         _mvaChangeList.Add(changeObj);
     }

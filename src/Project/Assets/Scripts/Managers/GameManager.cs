@@ -459,9 +459,10 @@ public class GameManager : MonoSingleton<GameManager>
             _svartJobsPerc += change;
             return;
         }
+        // a permanent change (-1) after a delay is applied once, when the delay is over
         ChangeObj changeObj = new ChangeObj();
-        changeObj.changeValue = change / numMonths;
-        changeObj.monthCounter = numMonths;
+        changeObj.changeValue = change / System.Math.Abs( numMonths );
+        changeObj.monthCounter = System.Math.Abs( numMonths );
         changeObj.delayCounter = numMonthsDelay;
         _svartArbList.Add( changeObj );    
     }
@@ -515,7 +516,7 @@ public class GameManager : MonoSingleton<GameManager>
         int totLen = node["GameManager"]["svartArbList"].Count;
         if ( totLen > len ) {
             for( int i = len; i < totLen; i++ ) {
-                node["GameManager"]["svartArbList"].Remove(i);
+                node["GameManager"]["svartArbList"].Remove(len);
             }
         }
     }
