@@ -226,6 +226,7 @@ public class Personality
 						}
 						else if (diffPerc > 1f)
 						{
+							diffPerc -= 1f;
 							buildingPerc = (maxPercDiff - diffPerc) / maxPercDiff;
 							if (buildingPerc < 0f)
 							{
@@ -235,7 +236,7 @@ public class Personality
 							{
 								buildingPerc = 1f;
 							}
-							buildingPerc = (1f - buildingPerc) * 0.5f;
+							buildingPerc = 0.5f - (1f - buildingPerc) * 0.5f;
 						}
 					}
 				}
@@ -389,6 +390,7 @@ public class Personality
 		var percThroughGame = MonoSingleton<TimeManager>.instance.currentPercent;
 		if (percThroughGame > _specialOpinion.timeoutPerc)
 		{
+			_specialOpinion = null;
 			MonoSingleton<PeopleManager>.instance.RemoveSpecialOpinion(this);
 		}
 	}
