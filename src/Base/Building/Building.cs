@@ -337,11 +337,11 @@ public class Building : MonoBehaviour
 
         if (state == INCIDENT_MARKER_STATES.HAPPY.ToString().ToLower())
         {
-            SoundEffectsController.instance.Play("Effects/Alert_negative");
+            SoundEffectsController.instance.Play("Effects/Alert_positive");
         }
         else
         {
-            SoundEffectsController.instance.Play("Effects/Alert_positive");
+            SoundEffectsController.instance.Play("Effects/Alert_negative");
         }
 
         return true;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class MoneyManager : MonoSingleton<MoneyManager>
 {
-    private const string MONEY_FORMAT = "$ {0:0,0}";
+    private const string MONEY_FORMAT = "$ {0:#,0}";
 
     //Fields in inspector
     public TopBarMoney moneyGUI;

@@ -446,7 +446,7 @@ public class GameManager : MonoSingleton<GameManager>
         }
 
         if ( prev > _jobsMax ) {
-            float diff = _jobsAvailable / prev;
+            float diff = _jobsMax / prev;
 
             _jobsAvailable = diff * _jobsAvailable;
             _jobsEmployed = diff * _jobsEmployed;
