@@ -59,6 +59,24 @@ public class TimeTests
 	}
 
 	[Fact]
+	public void WithTheBusinessDistrictTornDownTheJobsAreGoneAndThePeopleLeave()
+	{
+		PlayingAtTopSpeed();
+		GameManager game = MonoSingleton<GameManager>.instance;
+		string business = "/City/Buildings/Period 1/Building - 3.3 Business District 1/Collider";
+		Game.Run("click /City/Buildings/Period 1/New Building - 3.3 Business District 1/Collider", "wait 1",
+			"click /Root/GUI/Choose Building Panel(Clone)/Button Item 1", "wait 1", "click " + business, "wait 1",
+			"click /Root/GUI/Building Panel(Clone)/Button Delete", "wait 2");
+		float population = game.population;
+		Assert.Equal(0, game.jobsMax);
+
+		Game.Run("wait 10");
+		Assert.Equal(0, game.jobsAvailable);
+		Assert.Equal(0, game.jobsEmployed);
+		Assert.InRange(game.population, 1, population - 1);
+	}
+
+	[Fact]
 	public void EachMonthTheMoneyTakesItsShareOfAWageChangeJanuaryToo()
 	{
 		PlayingAtTopSpeed();

@@ -277,7 +277,7 @@ public class GameManager : MonoSingleton<GameManager>
             
             // Calculate number of jobs
             float diff = _jobsMax - _jobsAvailable;
-            float q = diff / _jobsMax;
+            float q = diff / Mathf.Max( _jobsMax, 1f );
             if ( q < -1f ) {
                 q = -1f;
             }else if ( q > 1f ) {
@@ -360,7 +360,7 @@ public class GameManager : MonoSingleton<GameManager>
             
             // Calulate employed jobs
             diff = _jobsAvailable - _jobsEmployed;
-            q = diff / _jobsAvailable;
+            q = diff / Mathf.Max( _jobsAvailable, 1f );
             jobsChange = q * jobsEmploymentRatio * Mathf.Abs( diff );
 
             if ( jobsChange > 0 ){
