@@ -73,6 +73,31 @@ public class BudgetTests
 	}
 
 	[Fact]
+	public void AYearlyCostChosenInAnUltimatumLowersTheElectionBudgetAndIsTakenOnce()
+	{
+		Game.ToCity();
+		Game.SkipTutorial();
+		MoneyManager money = MonoSingleton<MoneyManager>.instance;
+		// building over three years costs its sum each year
+		MonoSingleton<IncidentManager>.instance.TriggerIncident("RETIREMENT_HOME", null);
+		Game.Run("wait 2", "click /Root/GUI/Ultimatum Popup(Clone)/Options/Option 2", "wait 1", "click /Root/GUI/Ultimatum Popup(Clone)/Button Standard", "wait 2");
+		Assert.Equal(3, money.otherCostsIncomesPerYear.Count);
+
+		int period = MonoSingleton<TimeManager>.instance.currentPeriod;
+		MonoSingleton<GuiManager>.instance.OpenBudgetPage(period, false);
+		Game.Run("wait 1");
+		float withCost = BudgetPage.currentBudget;
+		Game.Run("click " + TAXES + "1/Button Plus", "click " + TAXES + "1/Button Minus", "wait 1");
+		Assert.Equal(withCost, BudgetPage.currentBudget);
+		Game.Run("click " + PAGE + "/Button Close Red", "wait 2");
+		Assert.Equal(2, money.otherCostsIncomesPerYear.Count);
+		// the advisor's page shows the same budget without the year's cost
+		MonoSingleton<GuiManager>.instance.OpenBudgetPage(period, true);
+		Game.Run("wait 1");
+		Assert.True(withCost < BudgetPage.currentBudget, withCost + " < " + BudgetPage.currentBudget);
+	}
+
+	[Fact]
 	public void ATaxStopsAtItsLimit()
 	{
 		MoneyManager money = OpenAfterElection();

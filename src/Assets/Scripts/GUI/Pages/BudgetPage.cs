@@ -512,7 +512,7 @@ public class BudgetPage : Page
 		int oilIncome = MoneyManager.RoundToNearestFiveHundred (_population * mm.avgOilIncome * incomeOffsetPerc);
 		int otherIncome = MoneyManager.RoundToNearestFiveHundred (_population * mm.avgOtherIncome * incomeOffsetPerc);
 
-		// other costs
+		// other costs (the page's own calculations keep the year's one until its budget is set)
 		if (!isStatic)
 		{
 			List <int> _otherCost = mm.otherCostsIncomesPerYear;
@@ -520,8 +520,8 @@ public class BudgetPage : Page
 			if (_otherCost.Count > 0)
 			{
 				int otherCostAmount = _otherCost[0];
-				_otherCost.RemoveAt (0);
-				otherIncome -= otherCostAmount;
+				if (_balanceText == null) _otherCost.RemoveAt (0);
+				otherIncome += otherCostAmount;
 			}
 		}
 
@@ -929,8 +929,9 @@ public class BudgetPage : Page
 
 	private void SetElectionBudget ()
 	{
-		// set the new budget
+		// set the new budget, which took the year's other cost
 		_mnyMng.SetNewBudgetAmount (_currentBudget);
+		if (_mnyMng.otherCostsIncomesPerYear.Count > 0) _mnyMng.otherCostsIncomesPerYear.RemoveAt (0);
 		
 		// income tax
 		if (_mnyMng.incomeTax > 45)
