@@ -144,6 +144,25 @@ public class BudgetTests
 	}
 
 	[Fact]
+	public void AMoneyShortageWhileTheAdvisorSpeaksGetsItsPopupOnceThePanelHasClosed()
+	{
+		Game.ToCity();
+		Game.Run("wait 2", "click /Root/GUI/News Popup(Clone)/Close Button", "wait 3", "click /Root/GUI/Dilemma Popup(Clone)/Button Standard Red");
+		PlayUntilYear(1);
+		// past the year's budget, the advisor speaks of the few people left
+		Game.Run("wait 1", "click " + ADVISOR + "/Info/Button Close Grey", "wait 2");
+		AdvisorPopup advisor = MonoSingleton<GuiManager>.instance.advisorBudget;
+		Assert.NotNull(advisor.currentIncidentBody);
+
+		// the money runs out: the panel closes for the news and opens with it
+		MoneyManager money = MonoSingleton<MoneyManager>.instance;
+		money.Spend(money.money - 100);
+		Game.Run("wait 2");
+		Assert.True(Engine.FindPath(ADVISOR + "/Info").activeSelf);
+		Assert.NotNull(advisor.currentIncidentBody);
+	}
+
+	[Fact]
 	public void TheFinanceTutorialOpensThePageAtTheFirstNewYear()
 	{
 		Game.ToCity();

@@ -483,7 +483,8 @@ public class AdvisorPopup : MonoBehaviour
 
 	private void CloseComplete()
 	{
-		SetAdvisorHappiness(_happinessPerc);
+		// a money update that closed the panel (_isMoneyActive kept) shows its popup now
+		SetAdvisorHappiness(_happinessPerc, _isMoneyActive);
 		
 		if (!_isOpen) {
 			_info.gameObject.SetActive(false);
