@@ -32,6 +32,24 @@ public class PageTests
 	}
 
 	[Fact]
+	public void TheBarsHideAndComeBackToTheirPlacesUnderAGuiOffTheOrigin()
+	{
+		Game.ToCity();
+		Game.SkipTutorial();
+		Transform top = Engine.FindPath("/Root/GUI/TopBar").transform;
+		Transform bottom = Engine.FindPath("/Root/GUI/BottomBar").transform;
+		float topY = top.localPosition.y, bottomY = bottom.localPosition.y;
+		Engine.FindPath("/Root/GUI").transform.localPosition = new Vector3(0, 300, 0);
+
+		Game.Run("click /Root/GUI/TopBar/Button Help", "wait 2");
+		Assert.Equal(topY + 100, top.localPosition.y, 1);
+		Assert.Equal(bottomY - 100, bottom.localPosition.y, 1);
+		Game.Run("click " + HELP + "/Button Close Red", "wait 2");
+		Assert.Equal(topY, top.localPosition.y, 1);
+		Assert.Equal(bottomY, bottom.localPosition.y, 1);
+	}
+
+	[Fact]
 	public void TheSettingsPageSetsVolumesAndKeepsANewNameAndLanguage()
 	{
 		Game.ToCity();

@@ -44,6 +44,7 @@ public class BottomBar : MonoBehaviour
 		hashParams.Add("time", 0.8f);
 		hashParams.Add("delay", delay);
 		hashParams.Add("easetype", iTween.EaseType.easeInOutExpo);
+		hashParams.Add("islocal", true);
 		
 		iTween.MoveTo(gameObject, hashParams);
 	}
@@ -62,6 +63,7 @@ public class BottomBar : MonoBehaviour
 		hashParams.Add("time", 0.8f);
 		hashParams.Add("delay", delay);
 		hashParams.Add("easetype", iTween.EaseType.easeInOutExpo);
+		hashParams.Add("islocal", true);
 		
 		iTween.MoveTo(gameObject, hashParams);
 	}

@@ -72,6 +72,7 @@ public class TopBar : MonoBehaviour
 		hashParams.Add("time", 0.8f);
 		hashParams.Add("delay", delay);
 		hashParams.Add("easetype", iTween.EaseType.easeInOutExpo);
+		hashParams.Add("islocal", true);
 		
 		iTween.MoveTo(gameObject, hashParams);
 	}
@@ -91,6 +92,7 @@ public class TopBar : MonoBehaviour
 		hashParams.Add("time", 0.8f);
 		hashParams.Add("delay", delay);
 		hashParams.Add("easetype", iTween.EaseType.easeInOutExpo);
+		hashParams.Add("islocal", true);
 		
 		iTween.MoveTo(gameObject, hashParams);
 	}
