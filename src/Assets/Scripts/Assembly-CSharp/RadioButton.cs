@@ -53,6 +53,8 @@ public class RadioButton : MonoBehaviour
 		
 		_label.text = label;
 		_label.maxChars = label.Length;
+		_isSelected = isSelected;
+		GetComponent<Collider>().enabled = !isSelected;
 		_selectedSprite.gameObject.SetActive(isSelected);
 		
 		Color colour = _selectedSprite.color;
@@ -101,6 +103,12 @@ public class RadioButton : MonoBehaviour
 		}
 		removeButton(collectionID, this);
 		GameObject.Destroy(gameObject);
+	}
+	
+	// Destroyed with its scene or parent, without Destroy above
+	private void OnDestroy()
+	{
+		removeButton(collectionID, this);
 	}
 	
 	protected static void addButton(string id, RadioButton btn)
