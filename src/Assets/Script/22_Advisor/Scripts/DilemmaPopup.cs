@@ -38,7 +38,8 @@ public class DilemmaPopup : Popup
 		base.SetupInternal(node);
 
 		// Check and setup the consequence
-		int costIncome = int.Parse(node.GetValue("costIncome._text"));
+		string costStr = node.GetValue("costIncome._text");
+		int costIncome = (costStr != null && costStr.Length > 0) ? int.Parse(costStr.Replace(" ", string.Empty)) : 0;
 		string consequenceStr = node.GetValue("consequencePlayer._text");
 		if (consequenceStr != null && consequenceStr.Length > 0) {
 			consequenceStr = consequenceStr.Replace(PRICE_TAG, MoneyManager.MoneyToString(costIncome));
