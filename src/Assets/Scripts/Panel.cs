@@ -75,6 +75,7 @@ public class Panel : MonoBehaviour {
 	
 	public virtual void Open(float delay = 0){
 		_currentPanel = this;
+		_isClosing = false; // a close tween stopped here never completes
 		
 		ToggleColliders(true);
 		
