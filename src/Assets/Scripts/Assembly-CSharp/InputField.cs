@@ -110,11 +110,10 @@ public class InputField : MonoBehaviour
 	
 	public void SetErrorLabel(string label)
 	{
-		_isError = true;
-		
-		// Set label
+		// Set label (the player's text is kept from before the first error)
 		_nguiInput.isSelected = false;
-		_postErrorLabel = _nguiInput.value;
+		if (!_isError) _postErrorLabel = _nguiInput.value;
+		_isError = true;
 		_nguiInput.value = label;
 		
 		// Animate

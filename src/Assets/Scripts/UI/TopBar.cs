@@ -126,8 +126,8 @@ public class TopBar : MonoBehaviour
 		if(MonoSingleton<GameManager>.instance.isPlaying)
 		{
 			MonoSingleton<GameManager>.instance.Pause(true, false);
-			_btnPause.SetActive(true);
-			_btnPlay.SetActive(false);
+			_btnPause.SetActive(false);
+			_btnPlay.SetActive(true);
 		}
 	}
 
@@ -136,8 +136,8 @@ public class TopBar : MonoBehaviour
 		if(!MonoSingleton<GameManager>.instance.isPlaying)
 		{
 			MonoSingleton<GameManager>.instance.Play();			
-			_btnPause.SetActive(false);
-			_btnPlay.SetActive(true);
+			_btnPause.SetActive(true);
+			_btnPlay.SetActive(false);
 		}
 	}
 

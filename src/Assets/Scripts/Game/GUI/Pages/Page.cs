@@ -59,7 +59,7 @@ public class Page : MonoBehaviour
         position.y = _destinationY-1536f;
         position.z = -2500;
 
-        iTween.MoveTo(gameObject, iTween.Hash("position", position, "time", animSpeedOpen, "delay", delay, "easetype", iTween.EaseType.easeInExpo,
+        iTween.MoveTo(gameObject, iTween.Hash("position", position, "time", animSpeedClose, "delay", delay, "easetype", iTween.EaseType.easeInExpo,
             "oncomplete", "CloseComplete"));
     }
 
