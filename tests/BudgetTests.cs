@@ -7,14 +7,21 @@ public class BudgetTests
 	private const string TAXES = PAGE + "/Spreadsheet/Panel Adjust Percentage ";
 	private const string ADVISOR = "/Root/GUI/Budget Advisor Popup";
 
-	// In the City after the tutorial, the budget page open as a won election opens it (ElectionResultPage.CloseComplete).
+	// In the City after the tutorial, the budget page open as a won election opens it.
 	private static MoneyManager OpenAfterElection()
 	{
 		Game.ToCity();
 		Game.SkipTutorial();
-		MonoSingleton<GuiManager>.instance.OpenBudgetPage(MonoSingleton<TimeManager>.instance.currentPeriod, false);
-		Game.Run("wait 1");
+		OpenAsAWonElection();
 		return MonoSingleton<MoneyManager>.instance;
+	}
+
+	// The budget page as a won election opens it (ElectionResultPage.CloseComplete); the city's first plays its tutorial.
+	public static void OpenAsAWonElection()
+	{
+		MonoSingleton<GuiManager>.instance.OpenBudgetPage(MonoSingleton<TimeManager>.instance.currentPeriod, false);
+		string next = "click /Root/GUI/Tutorial Popup(Clone)/Popup Holder/Button Standard";
+		Game.Run("wait 1", next, "wait 2", next, "wait 2");
 	}
 
 	// Plays on at top speed, answering each popup as a player would, until the year starts.
@@ -83,16 +90,14 @@ public class BudgetTests
 		Game.Run("wait 2", "click /Root/GUI/Ultimatum Popup(Clone)/Options/Option 2", "wait 1", "click /Root/GUI/Ultimatum Popup(Clone)/Button Standard", "wait 2");
 		Assert.Equal(3, money.otherCostsIncomesPerYear.Count);
 
-		int period = MonoSingleton<TimeManager>.instance.currentPeriod;
-		MonoSingleton<GuiManager>.instance.OpenBudgetPage(period, false);
-		Game.Run("wait 1");
+		OpenAsAWonElection();
 		float withCost = BudgetPage.currentBudget;
 		Game.Run("click " + TAXES + "1/Button Plus", "click " + TAXES + "1/Button Minus", "wait 1");
 		Assert.Equal(withCost, BudgetPage.currentBudget);
 		Game.Run("click " + PAGE + "/Button Close Red", "wait 2");
 		Assert.Equal(2, money.otherCostsIncomesPerYear.Count);
 		// the advisor's page shows the same budget without the year's cost
-		MonoSingleton<GuiManager>.instance.OpenBudgetPage(period, true);
+		MonoSingleton<GuiManager>.instance.OpenBudgetPage(MonoSingleton<TimeManager>.instance.currentPeriod, true);
 		Game.Run("wait 1");
 		Assert.True(withCost < BudgetPage.currentBudget, withCost + " < " + BudgetPage.currentBudget);
 	}

@@ -26,8 +26,8 @@ public class SaveTests
 		Game.Run("click /City/Buildings/Period 1/New Building - 1.1 School/Collider", "wait 1",
 			"click /Root/GUI/Choose Building Panel(Clone)/Button Item 1", "wait 2",
 			"click " + SCHOOL + "/Collider", "wait 1", "click /Root/GUI/Building Panel(Clone)/Button Upgrade", "wait 2");
-		MonoSingleton<GuiManager>.instance.OpenBudgetPage(1, false);	// as a won election opens it
-		Game.Run("wait 1", "click " + BUDGET + "/Spreadsheet/Panel Adjust Percentage 1/Button Plus", "click " + BUDGET + "/Button Close Red", "wait 2");
+		BudgetTests.OpenAsAWonElection();
+		Game.Run("click " + BUDGET + "/Spreadsheet/Panel Adjust Percentage 1/Button Plus", "click " + BUDGET + "/Button Close Red", "wait 2");
 
 		// at top speed until the first incident; the player answers it, and its popup saves the city as it closes
 		for (int i = 0; i < 4; i++) {

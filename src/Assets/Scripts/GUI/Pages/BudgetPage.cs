@@ -171,6 +171,7 @@ public class BudgetPage : Page
 		_currentBudget = 0;
 		_prevBudget = budget;
 		_hasBudgetTriggered = false; // a new city: no yearly budget yet
+		_isGoingToPlayTutorial = true; // nor its first budget page
 		
 		return Mathf.FloorToInt (_balance);
 	}
@@ -308,7 +309,6 @@ public class BudgetPage : Page
 
 		PositionTooltips ();
 
-		_isGoingToPlayTutorial = false;
 
 		if (!MonoSingleton<GameManager>.instance.isTutorialMode && _isGoingToPlayTutorial && !_isShowingStatic)
 		{
