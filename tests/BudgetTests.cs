@@ -17,7 +17,7 @@ public class BudgetTests
 	}
 
 	// The budget page as a won election opens it (ElectionResultPage.CloseComplete); the city's first plays its tutorial.
-	public static void OpenAsAWonElection()
+	internal static void OpenAsAWonElection()
 	{
 		MonoSingleton<GuiManager>.instance.OpenBudgetPage(MonoSingleton<TimeManager>.instance.currentPeriod, false);
 		string next = "click /Root/GUI/Tutorial Popup(Clone)/Popup Holder/Button Standard";
