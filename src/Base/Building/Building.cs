@@ -85,7 +85,7 @@ public class Building : MonoBehaviour
     #endregion
 
     #region Save & Load methods
-    private static bool _hasDowngradeTriggered = false;
+    private bool _hasDowngradeTriggered = false;
     public void SaveGameValues(JSONNode node, int index)
     {
         node["BuildingManager"]["Building"][index]["buildingType"] = buildingType.ToString();
