@@ -499,6 +499,7 @@ public class BuildingManager : MonoSingleton<BuildingManager>
 		List<NewBuilding> availablePlots = _plotsByPeriod[_currentPeriodIndex];
 		NewBuilding plot = plotsReleaseOrder[_currentPlotIndex];
 		if (plot == null || plot == currentPlot || plot.gameObject.activeSelf) { 	//if the plot is already active (user can build manually on nested announcement)
+			plot = null;
 			int nbAvailablePlots = availablePlots.Count;
 			List<int> allIndexes = Development.Random.UniqueRandomList(0, nbAvailablePlots - 1);
 			for (int i = 0; i < nbAvailablePlots; i++) {
@@ -507,6 +508,9 @@ public class BuildingManager : MonoSingleton<BuildingManager>
 					break;
 				}
 			}			
+		}
+		if (plot == null) {		// no other plot of the period to release
+			return;
 		}
 		
 		if (_currentPlotIndex == 6) {
