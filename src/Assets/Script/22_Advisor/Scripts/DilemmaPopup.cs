@@ -207,14 +207,10 @@ public class DilemmaPopup : Popup
 		}
 		
 		Color col = circle.GetComponent<Renderer>().material.color;
-		col.r -= CLOSE_DELAY;
-		col.g -= CLOSE_DELAY;
-		col.b -= CLOSE_DELAY;
+		col.a = alpha;
 		circle.GetComponent<Renderer>().material.color = col;
 		col = circleBg.GetComponent<Renderer>().material.color;
-		col.r -= CLOSE_DELAY;
-		col.g -= CLOSE_DELAY;
-		col.b -= CLOSE_DELAY;
+		col.a = alpha;
 		circleBg.GetComponent<Renderer>().material.color = col;
 		text.GetComponent<tk2dTextMesh>().SetTextMeshAlpha(alpha);
 	}
