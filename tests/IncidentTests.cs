@@ -154,6 +154,13 @@ public class IncidentTests
 		Game.Run("click /Root/GUI/Dilemma Popup(Clone)/Button Standard", "wait 0.5");
 		AssertTopBarMoney(money - 5000);
 		Assert.Equal("Elevene gleder seg til konserten!", Opinion(PERSONALITY_TYPE.TEACHER));
+
+		// a Yes that costs more than the city has can't be taken
+		MonoSingleton<MoneyManager>.instance.Spend(Money() - 1000);
+		Trigger("CELEBRITY_CONCERT");
+		Game.Run("click /Root/GUI/Dilemma Popup(Clone)/Button Standard", "wait 2");
+		Assert.Contains("Dilemma Popup(Clone)/Text Title: Kjendiskonsert", Game.Screen());
+		AssertTopBarMoney(1000);
 	}
 
 	[Fact]

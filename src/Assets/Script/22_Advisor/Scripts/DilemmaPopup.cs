@@ -20,6 +20,7 @@ public class DilemmaPopup : Popup
 	private int _consequenceHeight;
 
 	private bool _isShowingWaitBtn = true;
+	private bool _isYesEnabled = true;
 
     protected override void Start()
 	{
@@ -80,6 +81,7 @@ public class DilemmaPopup : Popup
 		}
 		
 		if (costIncome < 0 && (MonoSingleton<MoneyManager>.instance.money + costIncome) < 0.0f ) {
+			_isYesEnabled = false;
 			UpdateButtonEnabled(_btnYes, false);
 		}
 
@@ -213,6 +215,13 @@ public class DilemmaPopup : Popup
 		col.a = alpha;
 		circleBg.GetComponent<Renderer>().material.color = col;
 		text.GetComponent<tk2dTextMesh>().SetTextMeshAlpha(alpha);
+	}
+	
+	// The popup's opening enables all its buttons: an unaffordable Yes stays disabled
+	protected override void EnableButtons()
+	{
+		base.EnableButtons();
+		_btnYes.GetComponent<Collider>().enabled = _isYesEnabled;
 	}
 	
 	// Button actions
