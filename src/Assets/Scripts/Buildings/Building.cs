@@ -167,17 +167,17 @@ public class Building : MonoBehaviour
         signPos.y = signPosition.y;
         _signs.transform.localPosition = signPos;
 
-        var g1 = Instantiate(Resources.Load("Prefabs/Lights/" + buildingType.ToString() + " Lights")) as GameObject;
-        g1.transform.parent = transform;
-        g1.transform.localPosition = Vector3.zero;
-        _lights = g1.GetComponent<BuildingLights>();
+        var lightsObj = Instantiate(Resources.Load("Prefabs/Lights/" + buildingType.ToString() + " Lights")) as GameObject;
+        lightsObj.transform.parent = transform;
+        lightsObj.transform.localPosition = Vector3.zero;
+        _lights = lightsObj.GetComponent<BuildingLights>();
 
         if (buildingType == BUILDING_TYPE.BUSINESS || buildingType == BUILDING_TYPE.RECYCLE)
         {
-            var g2 = Instantiate(Resources.Load("Prefabs/Pipesmoke/" + buildingType.ToString() + " Pipesmoke")) as GameObject;
-            g2.transform.parent = transform;
-            g2.transform.localPosition = Vector3.zero;
-            _pipeSmoke = g2.GetComponent<BuildingPipeSmoke>();
+            var pipeSmokeObj = Instantiate(Resources.Load("Prefabs/Pipesmoke/" + buildingType.ToString() + " Pipesmoke")) as GameObject;
+            pipeSmokeObj.transform.parent = transform;
+            pipeSmokeObj.transform.localPosition = Vector3.zero;
+            _pipeSmoke = pipeSmokeObj.GetComponent<BuildingPipeSmoke>();
         }
 
         string assetName = "Building Poff Square";
@@ -185,10 +185,10 @@ public class Building : MonoBehaviour
         {
             assetName = "Building Poff Rectangle";
         }
-        var g3 = Instantiate(Resources.Load("Prefabs/" + assetName)) as GameObject;
-        g3.transform.parent = transform;
-        g3.transform.localPosition = Vector3.zero;
-        _poffSmoke = g3.GetComponent<BuildingPoffSmoke>();
+        var poffSmokeObj = Instantiate(Resources.Load("Prefabs/" + assetName)) as GameObject;
+        poffSmokeObj.transform.parent = transform;
+        poffSmokeObj.transform.localPosition = Vector3.zero;
+        _poffSmoke = poffSmokeObj.GetComponent<BuildingPoffSmoke>();
 
         if (_isBurning)
         {
@@ -528,8 +528,8 @@ public class Building : MonoBehaviour
 
         List<Building> possibleVictimBuildings = new List<Building>();
 
-        int c = neighbours.Count;
-        for (int i = 0; i < c; i++)
+        int numNeighbours = neighbours.Count;
+        for (int i = 0; i < numNeighbours; i++)
         {
             var obj = neighbours[i];
             Building building = obj.GetComponent<Building>();
@@ -797,7 +797,7 @@ public class Building : MonoBehaviour
                 }
                 break;
             case "rundown":
-                bool b = _isCompletelyRundown;
+                bool wasCompletelyRundown = _isCompletelyRundown;
                 if (_currentLevel == 1 && percent < 1.0f)
                 {
                     _isCompletelyRundown = true;
@@ -807,7 +807,7 @@ public class Building : MonoBehaviour
                     _isCompletelyRundown = false;
                 }
 
-                if (percent >= _configObj.stateMinPercRundown || b != _isCompletelyRundown)
+                if (percent >= _configObj.stateMinPercRundown || wasCompletelyRundown != _isCompletelyRundown)
                 {
                     UpdateState(percent);
                 }
@@ -856,8 +856,8 @@ public class Building : MonoBehaviour
 
     private void UpdateTexture()
     {
-        string s = _spriteBaseName + LEVEL_PREFIX + _currentLevel + "_" + _currentState;
-        _sprite.SetSprite(s);
+        string spriteName = _spriteBaseName + LEVEL_PREFIX + _currentLevel + "_" + _currentState;
+        _sprite.SetSprite(spriteName);
 
         _lights.UpdateLevelAndState(_currentLevel, _currentState);
 
