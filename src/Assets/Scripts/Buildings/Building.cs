@@ -664,7 +664,7 @@ public class Building : MonoBehaviour
     #region Upgrade & Downgrade
     private void UpgradeBuilding()
     {
-        if (_currentLevel == 3)
+        if (_currentLevel == BuildingConfig.LEVEL_MAX)
             return;
 
         _currentLevel ++;
@@ -871,7 +871,7 @@ public class Building : MonoBehaviour
     private void CheckForWarning(float percent)
     {
         bool isWarning = false;
-        if (_currentLevel > 1 && percent < 10.0f)
+        if (_currentLevel > 1 && percent < BuildingConfig.WARNING_PERC)
         {
             isWarning = true;
         }
