@@ -99,8 +99,8 @@ public class BuildingConfig : MonoSingleton<BuildingConfig> {
 			if (buildings.Count == 0)		buildings = _theatreObj.buildings;
 		} else {
 			int numConfigs = _configs.Count;
-			for (int butt = 0; butt < numConfigs; butt++) {
-				BuildingConfigObject config = _configs[butt];
+			for (int l = 0; l < numConfigs; l++) {
+				BuildingConfigObject config = _configs[l];
 				if (config == null) continue;
 				
 				string type = config.buildingType.ToString().ToLower();
@@ -183,8 +183,7 @@ public class BuildingConfig : MonoSingleton<BuildingConfig> {
 		
 		// check if this building is on fire already (on a copy: the config's list stays whole)
 		buildings = new List<Building>(buildings);
-		numConfigs = buildings.Count;
-		for (int i = numConfigs-1; i >= 0; i--) {
+		for (int i = buildings.Count-1; i >= 0; i--) {
 			Building building = buildings[i];
 			
 			if (forcedBuildingName != null) {
