@@ -68,8 +68,8 @@ public class BuildingFire : MonoBehaviour {
 				
 		// clean
 		if (_currentLevelObj != null) {
-			int numChildren1 = _currentLevelObj.childCount;
-			for (int i = 0; i < numChildren1; i++) {
+			int numChildren = _currentLevelObj.childCount;
+			for (int i = 0; i < numChildren; i++) {
 				ParticleInstantiater pi = _currentLevelObj.GetChild(i).GetComponent<ParticleInstantiater>();
 				pi.StopParticles(false, null);
 			}	

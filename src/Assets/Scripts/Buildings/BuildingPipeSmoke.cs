@@ -10,8 +10,8 @@ public class BuildingPipeSmoke : MonoBehaviour {
 		
 		// clean
 		if (_currentStateObj != null) {
-			int numChildren1 = _currentStateObj.childCount;
-			for (int i = 0; i < numChildren1; i++) {
+			int numOldParticles = _currentStateObj.childCount;
+			for (int i = 0; i < numOldParticles; i++) {
 				ParticleInstantiater pi = _currentStateObj.GetChild(i).GetComponent<ParticleInstantiater>();
 				pi.gameObject.SetActive(false);
 				pi.DestroyParticles();
@@ -58,8 +58,8 @@ public class BuildingPipeSmoke : MonoBehaviour {
 			return;
 		}
 		
-		int numChildren2 = _currentStateObj.childCount;
-		for (int i = 0; i < numChildren2; i++) {
+		int numParticles = _currentStateObj.childCount;
+		for (int i = 0; i < numParticles; i++) {
 			ParticleInstantiater pi = _currentStateObj.GetChild(i).GetComponent<ParticleInstantiater>();
 			pi.gameObject.SetActive(true);
 			pi.InitParticles();
