@@ -89,14 +89,14 @@ public class IncidentManager : MonoSingleton<IncidentManager>
                         timePerc = MAX_YEAR;
                 }
 
-                _percByIndexDict.Add(i, (float)timePerc);
+                _percByIndexDict.Add(i, timePerc);
                 _incidentWithID.Add(incidentID, i);
 
                 CheckForNewYearsTime(incidentID);
 
                 //"tutorial" tracking: first fire
                 if (incidentID == "FIRE_FIRST")
-                    _firstFirePercent = (float)timePerc + 0.25f;
+                    _firstFirePercent = timePerc + 0.25f;
             }
 
             //now sort the array so incidents will display 
@@ -191,7 +191,7 @@ public class IncidentManager : MonoSingleton<IncidentManager>
 
         int index = _incidentWithID[id];        
         float timePerc = IncidentManager.TimecodeToPercent(newTimeCode);
-        _percByIndexDict[index] = (float)timePerc;
+        _percByIndexDict[index] = timePerc;
         
         CheckForNewYearsTime(id);
 
