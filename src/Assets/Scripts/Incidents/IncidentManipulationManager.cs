@@ -24,11 +24,11 @@ public class IncidentManipulationManager
 			return MonoSingleton<BuildingManager>.instance.CheckBuildingBuilt(BUILDING_TYPE.RECYCLE);
 		case "BUDGET_BETTER":
 		case "BUDGET_WORSE":
-			string body2 = node.GetValue("bodyOriginal._text");
-			if (body2 == null)
+			string body = node.GetValue("bodyOriginal._text");
+			if (body == null)
 			{
-				body2 = node.GetValue("body._text");
-				node.SetTextValue("bodyOriginal", body2);
+				body = node.GetValue("body._text");
+				node.SetTextValue("bodyOriginal", body);
 			}
 		
 			float currentBudget = BudgetPage.currentBudget;
@@ -36,9 +36,9 @@ public class IncidentManipulationManager
 
 			double percentageChange = Math.Round((currentBudget / prevBudget - 1) * 100f, 2);
 
-			body2 = body2.Replace("#BUDGET#", MoneyManager.MoneyToString(Mathf.FloorToInt(currentBudget)));
-			body2 = body2.Replace("#BUDGET_CHANGE#", percentageChange + " %");
-			node.SetTextValue("body", body2);		
+			body = body.Replace("#BUDGET#", MoneyManager.MoneyToString(Mathf.FloorToInt(currentBudget)));
+			body = body.Replace("#BUDGET_CHANGE#", percentageChange + " %");
+			node.SetTextValue("body", body);		
 
 			return true;
 		case "BUSINESS_BUILD":
