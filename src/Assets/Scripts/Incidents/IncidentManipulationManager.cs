@@ -976,23 +976,23 @@ public class IncidentManipulationManager
 
 	public static void Reset()
 	{
-		IncidentManipulationManager._hasRichGuyThreat2Triggered = false;
-		IncidentManipulationManager._hasSaferRoads1Triggered = false;
-		IncidentManipulationManager._hasTutStep13Triggered = false;
+		_hasRichGuyThreat2Triggered = false;
+		_hasSaferRoads1Triggered = false;
+		_hasTutStep13Triggered = false;
 	}
 
 	public static void SaveGameValues(SimpleJSON.JSONNode node)
 	{
-		node["IncidentManipulationManager"]["hasRichGuyThreat2Triggered"].AsBool = IncidentManipulationManager._hasRichGuyThreat2Triggered;
-		node["IncidentManipulationManager"]["hasSaferRoads1Triggered"].AsBool = IncidentManipulationManager._hasSaferRoads1Triggered;
-		node["IncidentManipulationManager"]["hasTutStep13Triggered"].AsBool = IncidentManipulationManager._hasTutStep13Triggered;
+		node["IncidentManipulationManager"]["hasRichGuyThreat2Triggered"].AsBool = _hasRichGuyThreat2Triggered;
+		node["IncidentManipulationManager"]["hasSaferRoads1Triggered"].AsBool = _hasSaferRoads1Triggered;
+		node["IncidentManipulationManager"]["hasTutStep13Triggered"].AsBool = _hasTutStep13Triggered;
 	}
 
 	public static void LoadGameValues(SimpleJSON.JSONNode node)
 	{
-		IncidentManipulationManager._hasRichGuyThreat2Triggered = node["IncidentManipulationManager"]["hasRichGuyThreat2Triggered"].AsBool;
-		IncidentManipulationManager._hasSaferRoads1Triggered = node["IncidentManipulationManager"]["hasSaferRoads1Triggered"].AsBool;
-		IncidentManipulationManager._hasTutStep13Triggered = node["IncidentManipulationManager"]["hasTutStep13Triggered"].AsBool;
+		_hasRichGuyThreat2Triggered = node["IncidentManipulationManager"]["hasRichGuyThreat2Triggered"].AsBool;
+		_hasSaferRoads1Triggered = node["IncidentManipulationManager"]["hasSaferRoads1Triggered"].AsBool;
+		_hasTutStep13Triggered = node["IncidentManipulationManager"]["hasTutStep13Triggered"].AsBool;
 	}
 	
 	private static void ManipulateElectionMainIssueNode(XMLNode node)
