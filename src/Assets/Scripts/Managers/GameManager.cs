@@ -272,8 +272,8 @@ public class GameManager : MonoSingleton<GameManager>
     }
     
     public void DailyUpdates( float currentTime, bool isForcingUpdate=false ){
-        float _timeSince = currentTime - _timeSinceUpdate;
-        if ( isForcingUpdate || ( _timeSince < 0 || _timeSince >= gameUpdateTime / MonoSingleton<TimeManager>.instance.currentSpeed ) ){
+        float timeSince = currentTime - _timeSinceUpdate;
+        if ( isForcingUpdate || ( timeSince < 0 || timeSince >= gameUpdateTime / MonoSingleton<TimeManager>.instance.currentSpeed ) ){
             
             // Calculate number of jobs
             float diff = _jobsMax - _jobsAvailable;
@@ -446,10 +446,10 @@ public class GameManager : MonoSingleton<GameManager>
         }
 
         if ( prev > _jobsMax ) {
-            float diff = _jobsMax / prev;
+            float ratio = _jobsMax / prev;
 
-            _jobsAvailable = diff * _jobsAvailable;
-            _jobsEmployed = diff * _jobsEmployed;
+            _jobsAvailable = ratio * _jobsAvailable;
+            _jobsEmployed = ratio * _jobsEmployed;
             
         }
     }
