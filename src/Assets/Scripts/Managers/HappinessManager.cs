@@ -95,30 +95,30 @@ public class HappinessManager : MonoSingleton <HappinessManager>
 								float totalRange = startValue - min;
 								float currentRangeAdjusted = startValue - value;
 								//Range is equal to x of the possible points
-								float conversion1 = currentRangeAdjusted / totalRange;
+								float rangePerc = currentRangeAdjusted / totalRange;
 								// Select a new x value in between -TANH_MAX and TANH_MAX
-								float conversion2 = conversion1 * TANH_MAX * 2f - TANH_MAX;
+								float curveValue = rangePerc * TANH_MAX * 2f - TANH_MAX;
 						
-								conversion2 = UnityEngine.Mathf.Atan (conversion2);
+								curveValue = UnityEngine.Mathf.Atan (curveValue);
 								//normalise
-								conversion2 = (conversion2 + TANH_PERC_MAX) / (TANH_PERC_MAX * 2f);
+								curveValue = (curveValue + TANH_PERC_MAX) / (TANH_PERC_MAX * 2f);
 								
-								perc = 1f + conversion2 * (maxPerc - 1f);
+								perc = 1f + curveValue * (maxPerc - 1f);
 				
 						} else if (value > startValue) {
 				
 								float totalRange = max - startValue;
 								float currentRangeAdjusted = value - startValue;
 								//Range is equal to x of the possible points
-								float conversion1 = currentRangeAdjusted / totalRange;
+								float rangePerc = currentRangeAdjusted / totalRange;
 								// Select a new x value in between -TANH_MAX and TANH_MAX
-								float conversion2 = conversion1 * TANH_MAX * 2f - TANH_MAX;
+								float curveValue = rangePerc * TANH_MAX * 2f - TANH_MAX;
 						
-								conversion2 = UnityEngine.Mathf.Atan (conversion2);
+								curveValue = UnityEngine.Mathf.Atan (curveValue);
 								//normalise
-								conversion2 = (conversion2 + TANH_PERC_MAX) / (TANH_PERC_MAX * 2f);
+								curveValue = (curveValue + TANH_PERC_MAX) / (TANH_PERC_MAX * 2f);
 					
-								perc = 1f - conversion2 * (1f - minPerc);
+								perc = 1f - curveValue * (1f - minPerc);
 						}
 			
 						return perc;
