@@ -592,8 +592,8 @@ public class PeopleManager : MonoSingleton<PeopleManager>
 				pt = PERSONALITY_TYPE.MAYOR_MALE;
 			}
 
-			int numAres = archetypes.Count;
-			for (int a = 0; a < numAres; a++)
+			int numArchetypes = archetypes.Count;
+			for (int a = 0; a < numArchetypes; a++)
 			{
 				archetype = archetypes [a];
 				if (archetype.type == pt) {
