@@ -531,8 +531,7 @@ public class Building : MonoBehaviour
         int numNeighbours = neighbours.Count;
         for (int i = 0; i < numNeighbours; i++)
         {
-            var obj = neighbours[i];
-            Building building = obj.GetComponent<Building>();
+            Building building = neighbours[i].GetComponent<Building>();
             if ((building) && (!building.CheckForFireCrime()))
                 possibleVictimBuildings.Add(building);
         }
