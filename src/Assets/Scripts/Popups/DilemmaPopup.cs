@@ -24,12 +24,12 @@ public class DilemmaPopup : Popup
 
     protected override void Start()
 	{
-		_consequence = base.transform.FindChild("Text Consequence").GetComponent<tk2dTextMesh>();
-		_consequenceShadow = base.transform.FindChild("Text Consequence Shadow").GetComponent<tk2dTextMesh>();
+		_consequence = transform.FindChild("Text Consequence").GetComponent<tk2dTextMesh>();
+		_consequenceShadow = transform.FindChild("Text Consequence Shadow").GetComponent<tk2dTextMesh>();
 
-		_btnNo = base.transform.FindChild("Button Standard Red");
-		_btnYes = base.transform.FindChild("Button Standard");
-		_btnWait = base.transform.FindChild("Button Standard Grey");
+		_btnNo = transform.FindChild("Button Standard Red");
+		_btnYes = transform.FindChild("Button Standard");
+		_btnWait = transform.FindChild("Button Standard Grey");
 
 		base.Start();
 	}
