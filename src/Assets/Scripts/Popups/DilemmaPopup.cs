@@ -101,14 +101,14 @@ public class DilemmaPopup : Popup
 		float panelHeight = 0;
 
 		if (_imageHeight > 0) {
-			panelHeight += _imageHeight + 8 + 50;
+			panelHeight += _imageHeight + BG_IMAGE_BUFFER + IMAGE_TITLE_BUFFER;
 		}
 		else {
-			panelHeight += 60;
+			panelHeight += BG_TOP_BTM_BUFFER;
 		}        
 
-		panelHeight += _titleHeight + 40;
-		panelHeight += _bodyHeight + 60;
+		panelHeight += _titleHeight + TITLE_BODY_BUFFER;
+		panelHeight += _bodyHeight + BODY_BUTTON_BUFFER;
 
 		if (_consequenceHeight > 0) {
 			panelHeight += _consequenceHeight + BODY_CONSEQUENCE_BUFFER;
@@ -135,15 +135,15 @@ public class DilemmaPopup : Popup
 		float yPos = startY;
 
 		if (_imageHeight > 0) {
-			yPos -= 8 + _imageHeight * 0.5f;
+			yPos -= BG_IMAGE_BUFFER + _imageHeight * 0.5f;
 			p = _image.transform.localPosition;
 			p.y = yPos;
 			_image.transform.localPosition = p;
 			
-			yPos -= 50 + _imageHeight * 0.5f;
+			yPos -= IMAGE_TITLE_BUFFER + _imageHeight * 0.5f;
 		}
 		else {
-			yPos -= 60;
+			yPos -= BG_TOP_BTM_BUFFER;
 		}   
 
 		// Title
@@ -156,7 +156,7 @@ public class DilemmaPopup : Popup
 		yPos -= _titleHeight;
 		
 		// Body
-		yPos -= 40;
+		yPos -= TITLE_BODY_BUFFER;
 		p = _body.transform.localPosition;
 		p.y = yPos;
 		_body.transform.localPosition = p;

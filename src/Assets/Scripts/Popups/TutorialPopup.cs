@@ -240,7 +240,7 @@ public class TutorialPopup : Popup
 		}
 		else
 		{
-			_btnHeight = 72;
+			_btnHeight = BTN_HEIGHT;
 			_btn.gameObject.SetActive(true);
 		}
 						

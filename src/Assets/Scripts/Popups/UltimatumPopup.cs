@@ -143,14 +143,14 @@ public class UltimatumPopup : Popup
 					
 		if (_imageHeight > 0)
 		{
-			totalHeight += _imageHeight + 8 + 50;
+			totalHeight += _imageHeight + BG_IMAGE_BUFFER + IMAGE_TITLE_BUFFER;
 		}
 		else
 		{
-			totalHeight += 60;
+			totalHeight += BG_TOP_BTM_BUFFER;
 		}
 		
-		totalHeight += _titleHeight + 40;
+		totalHeight += _titleHeight + TITLE_BODY_BUFFER;
 		totalHeight += _bodyHeight + BODY_RB_BUFFER;
 		
 		int size = _activeOptions.Count;
@@ -187,17 +187,17 @@ public class UltimatumPopup : Popup
 		// Image and title
 		if (_imageHeight > 0)
 		{
-			posY -= 8 + (_imageHeight * 0.5f);
+			posY -= BG_IMAGE_BUFFER + (_imageHeight * 0.5f);
 			
 			Vector3 p = _image.transform.localPosition;
 			p.y = posY;
 			_image.transform.localPosition = p;
 			
-			posY -= 50 + (_imageHeight * 0.5f);
+			posY -= IMAGE_TITLE_BUFFER + (_imageHeight * 0.5f);
 		}
 		else
 		{
-			posY -= 60;
+			posY -= BG_TOP_BTM_BUFFER;
 		}
 		
 		Vector3 pos;
@@ -213,7 +213,7 @@ public class UltimatumPopup : Popup
 		posY -= _titleHeight;
 		
 		// Body
-		posY -= 40;
+		posY -= TITLE_BODY_BUFFER;
 		
 		pos = _body.transform.localPosition;
 		pos.y = posY;
