@@ -136,10 +136,10 @@ public class LineupSpeechBubble : MonoBehaviour
 
 	private void SetButtonLabel(Transform btn, string label)
 	{
-		tk2dTextMesh t1 = btn.FindChild ("Text").GetComponent<tk2dTextMesh> ();
-		tk2dTextMesh t2 = btn.FindChild ("Shadow").GetComponent<tk2dTextMesh> ();
+		tk2dTextMesh text = btn.FindChild ("Text").GetComponent<tk2dTextMesh> ();
+		tk2dTextMesh shadow = btn.FindChild ("Shadow").GetComponent<tk2dTextMesh> ();
 		
-		t1.text = t2.text = label;
+		text.text = shadow.text = label;
 	}
 
 	private void SetHappinessColour(float perc)
