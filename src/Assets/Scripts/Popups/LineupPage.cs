@@ -69,9 +69,9 @@ public class LineupPage : Page
             
             LineupPerson lineup = o.GetComponent<LineupPerson>();
             
-            Vector3 p2 = Vector3.zero;
-            p2.x = grid_x + index * LineupPerson.BG_WIDTH;
-            lineup.transform.localPosition = p2;
+            Vector3 pos = Vector3.zero;
+            pos.x = grid_x + index * LineupPerson.BG_WIDTH;
+            lineup.transform.localPosition = pos;
             lineup.Setup (p, i % 2 == 1);
             
             index++;
@@ -154,9 +154,7 @@ public class LineupPage : Page
 	
 	private void CleanupPanel()
 	{
-		Transform panel = _panel;
-		
-		foreach (Transform t in panel)
+		foreach (Transform t in _panel)
 		{
 			LineupPerson p = t.GetComponent<LineupPerson> ();
 			
@@ -215,11 +213,11 @@ public class LineupPage : Page
 		
 		Color c = Color.Lerp(start, end, t);
 		
-		Color c2 = _charBg.color;
-		c2.r = c.r;
-		c2.g = c.g;
-		c2.b = c.b;
+		Color bgColour = _charBg.color;
+		bgColour.r = c.r;
+		bgColour.g = c.g;
+		bgColour.b = c.b;
 		
-		_charBg.color = c2;
+		_charBg.color = bgColour;
 	}
 }
