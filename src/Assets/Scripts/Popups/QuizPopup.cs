@@ -342,19 +342,19 @@ public class QuizPopup : Popup
 		// multiple options, get all the incorrect and choose a random one
 		else if(optionCount > 2)
 		{
-			List<int> correctChoices = new List<int>();
+			List<int> wrongChoices = new List<int>();
 
 			// get the wrong choices
 			for(int i = 0; i < optionCount; i++)
 			{
-				QuizRadioButton f = _activeOptions[i];
-				if(!f.isCorrect)
-					correctChoices.Add(i);
+				QuizRadioButton rb = _activeOptions[i];
+				if(!rb.isCorrect)
+					wrongChoices.Add(i);
 			}
 			// randomly choose a wrong one
 			int random = Random.Range(0, optionCount - 1);
-			QuizRadioButton r = _activeOptions[correctChoices[random]];
-			r.ShowOpponentChoice(speed, 0);
+			QuizRadioButton wrongChoice = _activeOptions[wrongChoices[random]];
+			wrongChoice.ShowOpponentChoice(speed, 0);
 		}
 
 		// next round
