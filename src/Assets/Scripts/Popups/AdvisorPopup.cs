@@ -627,7 +627,7 @@ public class AdvisorPopup : MonoBehaviour
 				"name", "Highlighting",
 				"scale", new Vector3(1.0f, 1.0f, 1.0f), 
 				"time", animSpeedClose, 
-				"delay", 0.2f * 1,
+				"delay", 0.2f,
 				"easetype", iTween.EaseType.easeOutQuad));
 	}
 	
