@@ -290,11 +290,11 @@ public class ElectionPage : Page {
 	private void SetColours(Transform target, Color light, Color dark, string charSpriteName = null) {
 		Transform tempTrans = target.FindChild("Person");
 		
-		tk2dSprite bg1 = tempTrans.FindChild("Bg Inner").GetComponent<tk2dSprite>();
-		tk2dSprite bg2 = tempTrans.FindChild("Bg Outer").GetComponent<tk2dSprite>();
+		tk2dSprite bgInner = tempTrans.FindChild("Bg Inner").GetComponent<tk2dSprite>();
+		tk2dSprite bgOuter = tempTrans.FindChild("Bg Outer").GetComponent<tk2dSprite>();
 		
-		bg1.color = dark;
-		bg2.color = light;
+		bgInner.color = dark;
+		bgOuter.color = light;
 		
 		if(charSpriteName != null) {
 			tk2dSprite character = tempTrans.FindChild("Character/Character").GetComponent<tk2dSprite>();
