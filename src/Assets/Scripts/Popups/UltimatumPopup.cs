@@ -93,16 +93,16 @@ public class UltimatumPopup : Popup
 		// Setup radio buttons
 		_activeOptions = new List<UltimatumRadioButton>();
 		
-		XMLNodeList nodoList = node.GetNodeList("options.option");
+		XMLNodeList optionNodes = node.GetNodeList("options.option");
 		Transform tg = transform.FindChild("Options");
 		
-		int size = nodoList.Count;
+		int size = optionNodes.Count;
 		
 		if (size > MAX_OPTIONS) size = MAX_OPTIONS;
 		
 		for (int i = 0; i < size; i++)
 		{
-			XMLNode opNode = (XMLNode)nodoList[i];
+			XMLNode opNode = (XMLNode)optionNodes[i];
 			
 			UltimatumRadioButton button = tg.FindChild("Option " + (i + 1)).GetComponent<UltimatumRadioButton>();
 			button.SetData(opNode, negativeTitleColor, positiveTitleColor);
@@ -111,7 +111,7 @@ public class UltimatumPopup : Popup
 		
 		// Clear others
 		size = MAX_OPTIONS;
-		for (int i = nodoList.Count; i  < size; i++)
+		for (int i = optionNodes.Count; i  < size; i++)
 		{
 			UltimatumRadioButton button = tg.FindChild("Option " + (i + 1)).GetComponent<UltimatumRadioButton>();
 			button.Destroy();
