@@ -186,7 +186,7 @@ public class MusicController : MonoSingleton<MusicController>
 
     public void Stop(SoundControllerObject obj, bool isForcing = false)
     {
-        if (obj.filename == "Music/"+ MAIN_LOOP)
+        if (obj.filename == MUSIC_FOLDER + MAIN_LOOP)
         {
             if (isForcing)
             {
