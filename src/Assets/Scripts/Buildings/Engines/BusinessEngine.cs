@@ -36,7 +36,7 @@ public class BusinessEngine : BuildingEngine {
 	public override void CalculateCover (float population) {
 
 		float populationMax = GameManager.instance.populationMax;
-		float populationMaxMin = populationMax * 0.6666667f; // 2 / 3
+		float populationMaxMin = populationMax * GameManager.JOBS_POPULATION_RATIO;
 
 		float jMax = GameManager.instance.jobsMax;
 

@@ -32,7 +32,7 @@ public class HouseEngine : BuildingEngine {
 	public override void CalculateCover (float population) {
 		
 		float jobsMax = GameManager.instance.jobsMax;
-		float jobsMaxMin = jobsMax / 0.6666667f;
+		float jobsMaxMin = jobsMax / GameManager.JOBS_POPULATION_RATIO;
 		
 		float popMax = GameManager.instance.populationMax;
 		
