@@ -62,10 +62,10 @@ public class AdjustSumPopup : Popup {
 	private float SetBgPanelHeight(){
 		float totalHeight = 0;
 		
-		if (_imageHeight > 0){ totalHeight += _imageHeight + 8 + 50; }
-		else { totalHeight += 60; }
+		if (_imageHeight > 0){ totalHeight += _imageHeight + BG_IMAGE_BUFFER + IMAGE_TITLE_BUFFER; }
+		else { totalHeight += BG_TOP_BTM_BUFFER; }
 		
-		totalHeight += _titleHeight + 40;
+		totalHeight += _titleHeight + TITLE_BODY_BUFFER;
 		totalHeight += _bodyHeight + BODY_SLIDER_BUFFER;
 		totalHeight += SLIDER_HEIGHT + SLIDER_SUM_BUFFER;
 		totalHeight += SUM_HEIGHT + SUM_BUTTONS_BUFFER;
@@ -85,13 +85,13 @@ public class AdjustSumPopup : Popup {
 		Vector3 position;
 		float startPos = halfPanelHeight;
 		if (_imageHeight > 0){
-			startPos -= 8 + (_imageHeight * 0.5f); 
+			startPos -= BG_IMAGE_BUFFER + (_imageHeight * 0.5f); 
 			position = _image.transform.localPosition;
 			position.y = startPos;
 			_image.transform.localPosition = position;
-			startPos -= 50 + (_imageHeight * 0.5f);
+			startPos -= IMAGE_TITLE_BUFFER + (_imageHeight * 0.5f);
 		}else{
-			startPos -= 60;
+			startPos -= BG_TOP_BTM_BUFFER;
 		}
 		
 		position = _title.transform.localPosition;
@@ -103,7 +103,7 @@ public class AdjustSumPopup : Popup {
 		_titleShadow.transform.localPosition = position;
 		
 		startPos -= _titleHeight;
-		startPos -= 40;
+		startPos -= TITLE_BODY_BUFFER;
 		
 		position = _body.transform.localPosition;
 		position.y = startPos;
