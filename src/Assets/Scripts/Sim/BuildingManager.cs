@@ -217,7 +217,7 @@ public class BuildingManager : MonoSingleton<BuildingManager>
 			}
 		}
 		len = typesList.Count;
-		int total = (len > 4 ? 4 : len);
+		int total = (len > ChooseBuildingPanel.MAX_NUM_BTNS ? ChooseBuildingPanel.MAX_NUM_BTNS : len);
 		BUILDING_TYPE[] returnTypes = new BUILDING_TYPE[total];
 		//If the remaining building count is 4 or less, return the types.
 		//Else, the first three should be the desired one(s) (representative), and the last one should be House - Rectangle
