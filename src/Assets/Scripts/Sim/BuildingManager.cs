@@ -150,12 +150,10 @@ public class BuildingManager : MonoSingleton<BuildingManager>
 	
 	public void AutoBuildBuilding(BUILDING_TYPE searchType)
 	{
-		Transform period;
 		NewBuilding newBuilding;
 		List<NewBuilding> activeBuildings = new List<NewBuilding>();
 		
-		foreach (Transform plotTransform in buildingObject.transform) {
-			period = plotTransform;
+		foreach (Transform period in buildingObject.transform) {
 			if (period.gameObject.activeSelf) {
 				foreach (Transform child in period) {
 					newBuilding = child.GetComponent<NewBuilding>();
