@@ -96,7 +96,7 @@ public class Deteriorater : MonoBehaviour {
 		rate = newRate;
 
 		if (isRandomisingStartPerc) {
-			_percent = (int)Random.Range (80, 100);
+			_percent = Random.Range (80, 100);
 		} else {
 			_percent = 100;
 		}

@@ -133,7 +133,7 @@ public class BuildingEngine {
 
                     // else if its building is covering the pop properly / efficiently
                 } else {
-					float num = population / (float)_coverPopulation;
+					float num = population / _coverPopulation;
 					if (num <= 1) {
 						_coverPerc = 1;
 					} else {
@@ -216,7 +216,7 @@ public class BuildingEngine {
 		} else if (state == "fire") {
 			_currentEfficiency = efficiencyFire;
 		}
-		return Mathf.RoundToInt ((float)max * _currentEfficiency * _happinessPerc);
+		return Mathf.RoundToInt (max * _currentEfficiency * _happinessPerc);
 	}
 
 	protected virtual void CheckForNewBuildIncident (float population) {
