@@ -233,7 +233,7 @@ public class ChooseBuildingPanel : Panel {
 		}
 		
 		priceText.SetTextMeshAlpha(alpha);
-		typeText.GetComponent<tk2dTextMesh>().SetTextMeshAlpha(alpha);
+		typeText.SetTextMeshAlpha(alpha);
 		icon.GetComponent<tk2dSprite>().SetSpriteAlpha(alpha);
 	}
 
