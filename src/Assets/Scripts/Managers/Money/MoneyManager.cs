@@ -452,8 +452,8 @@ public class MoneyManager : MonoSingleton<MoneyManager>
 
     void UpdateCurrentMoney()
     {
-        float quarterPercent = TimeManager.instance.GetCurrentYearProgressPercent();
-        float maintenanceBudgetMonth = _currentMaintenanceBudget * (1.0f - quarterPercent) / 0.125f;
+        float yearProgressPercent = TimeManager.instance.GetCurrentYearProgressPercent();
+        float maintenanceBudgetMonth = _currentMaintenanceBudget * (1.0f - yearProgressPercent) / 0.125f;
             
         _budgetHappinessPerc = _money / maintenanceBudgetMonth;
         if (_budgetHappinessPerc < 0)
