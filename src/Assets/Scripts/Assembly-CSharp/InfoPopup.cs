@@ -1,15 +1,8 @@
 using System;
 using UnityEngine;
 
-// Token: 0x02000093 RID: 147
 public class InfoPopup : Popup
 {
-	// Token: 0x06000538 RID: 1336 RVA: 0x0003134A File Offset: 0x0002F54A
-	public InfoPopup()
-	{
-	}
-
-	// Token: 0x06000539 RID: 1337 RVA: 0x000313A0 File Offset: 0x0002F5A0
 	protected override void Start()
 	{
 		if (this._hasStarted)
@@ -29,7 +22,6 @@ public class InfoPopup : Popup
 		base.Start();
 	}
 
-	// Token: 0x0600053A RID: 1338 RVA: 0x000314BC File Offset: 0x0002F6BC
 	public static void AddArrowData(XMLNode node, Vector2 pos, Vector2 offset)
 	{
 		TUTORIAL_ARROW_POS tutorial_ARROW_POS = TUTORIAL_ARROW_POS.ARROW_POS_TOP_LEFT;
@@ -90,7 +82,6 @@ public class InfoPopup : Popup
 		xmlnode.SetTextValue("isShowingHighlight", false.ToString());
 	}
 
-	// Token: 0x0600053B RID: 1339 RVA: 0x00031637 File Offset: 0x0002F837
 	public override void TriggerCloseClick()
 	{
 		if (this._btn.gameObject.activeSelf)
@@ -99,7 +90,6 @@ public class InfoPopup : Popup
 		}
 	}
 
-	// Token: 0x0600053C RID: 1340 RVA: 0x0003165C File Offset: 0x0002F85C
 	protected override void SetupInternal(XMLNode node)
 	{
 		string value = node.GetValue("type._text");
@@ -202,7 +192,6 @@ public class InfoPopup : Popup
 		localPosition.y *= -1f;
 	}
 
-	// Token: 0x0600053D RID: 1341 RVA: 0x00031A14 File Offset: 0x0002FC14
 	protected void SetButtonLabel(Transform btn, string label)
 	{
 		tk2dTextMesh component = btn.FindChild("Text").GetComponent<tk2dTextMesh>();
@@ -210,7 +199,6 @@ public class InfoPopup : Popup
 		component.text = (component2.text = label);
 	}
 
-	// Token: 0x0600053E RID: 1342 RVA: 0x00031A58 File Offset: 0x0002FC58
 	protected override void OpenComplete()
 	{
 		base.OpenComplete();
@@ -220,7 +208,6 @@ public class InfoPopup : Popup
 		}
 	}
 
-	// Token: 0x0600053F RID: 1343 RVA: 0x00031A98 File Offset: 0x0002FC98
 	private void ActivateArrowAndPosition(TUTORIAL_ARROW_POS posType, Vector2 dataPos)
 	{
 		if (!this._hasStarted)
@@ -297,7 +284,6 @@ public class InfoPopup : Popup
 		base.transform.localPosition = localPosition;
 	}
 
-	// Token: 0x06000540 RID: 1344 RVA: 0x00031E88 File Offset: 0x00030088
 	private float SetBgPanelHeight()
 	{
 		float num = 0f;
@@ -328,7 +314,6 @@ public class InfoPopup : Popup
 		return num;
 	}
 
-	// Token: 0x06000541 RID: 1345 RVA: 0x00031F60 File Offset: 0x00030160
 	private void SetItemsPositions(float panelHeight)
 	{
 		float num = panelHeight * 0.5f;
@@ -379,7 +364,6 @@ public class InfoPopup : Popup
 		}
 	}
 
-	// Token: 0x06000542 RID: 1346 RVA: 0x000321F4 File Offset: 0x000303F4
 	private void OKClick()
 	{
 		if (this._cost > 0)
@@ -396,54 +380,37 @@ public class InfoPopup : Popup
 		base.Close(Popup.CLOSE_DELAY, true, true);
 	}
 
-	// Token: 0x04000554 RID: 1364
 	public new const int ARROW_HEIGHT = 73;
 
-	// Token: 0x04000555 RID: 1365
 	private const int SHADOW_SIZE = 10;
 
-	// Token: 0x04000556 RID: 1366
 	private const int BODY_CONSEQUENCE_BUFFER = 30;
 
-	// Token: 0x04000557 RID: 1367
 	private const int BODY_BUTTON_BUFFER = 60;
 
-	// Token: 0x04000558 RID: 1368
 	protected tk2dTextMesh _consequence;
 
-	// Token: 0x04000559 RID: 1369
 	protected tk2dTextMesh _consequenceShadow;
 
-	// Token: 0x0400055A RID: 1370
 	private Transform _btn;
 
-	// Token: 0x0400055B RID: 1371
 	private Transform _bgShadow;
 
-	// Token: 0x0400055C RID: 1372
 	private Transform _arrow;
 
-	// Token: 0x0400055D RID: 1373
 	private Transform _arrowShadow;
 
-	// Token: 0x0400055E RID: 1374
 	private float _arrowShadowScale = 1f;
 
-	// Token: 0x0400055F RID: 1375
 	public Color neutralTitleColor;
 
-	// Token: 0x04000560 RID: 1376
 	public Color negativeTitleColor;
 
-	// Token: 0x04000561 RID: 1377
 	public Color positiveTitleColor;
 
-	// Token: 0x04000562 RID: 1378
 	private int _consequenceHeight;
 
-	// Token: 0x04000563 RID: 1379
 	private int _cost;
 
-	// Token: 0x04000564 RID: 1380
 	private int _btnHeight;
 }

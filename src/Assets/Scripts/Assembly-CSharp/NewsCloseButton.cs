@@ -1,9 +1,7 @@
 using UnityEngine;
 
-// Token: 0x0200010E RID: 270
 public class NewsCloseButton : MonoBehaviour
 {
-	// Token: 0x0600081E RID: 2078 RVA: 0x000633F4 File Offset: 0x000615F4
 	private void Start()
 	{
 		if (!this._hasStarted)
@@ -16,7 +14,6 @@ public class NewsCloseButton : MonoBehaviour
 		base.gameObject.SetActive(true);
 	}
 
-	// Token: 0x0600081F RID: 2079 RVA: 0x0006345E File Offset: 0x0006165E
 	private void OnEnable()
 	{
 		if (this._hasStarted && this._isHighlighted)
@@ -25,7 +22,6 @@ public class NewsCloseButton : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000820 RID: 2080 RVA: 0x0006348D File Offset: 0x0006168D
 	private void OnDisable()
 	{
 		if (this._hasStarted)
@@ -35,7 +31,6 @@ public class NewsCloseButton : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000821 RID: 2081 RVA: 0x000634BC File Offset: 0x000616BC
 	private void OnPress(bool isPressed)
 	{
 		if (!base.enabled)
@@ -126,7 +121,6 @@ public class NewsCloseButton : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000822 RID: 2082 RVA: 0x000637F0 File Offset: 0x000619F0
 	private void OnHover(bool isOver)
 	{
 		if (!base.enabled)
@@ -184,46 +178,31 @@ public class NewsCloseButton : MonoBehaviour
 		this._isHighlighted = isOver;
 	}
 
-	// Token: 0x06000823 RID: 2083 RVA: 0x00063A3B File Offset: 0x00061C3B
 	private void BgColourUpdate(Color colour)
 	{
 		colour.a = this._bg.color.a;
 		tk2dExtender.SetSpriteColour(this._bg, colour);
 	}
 
-	// Token: 0x06000824 RID: 2084 RVA: 0x00063A5E File Offset: 0x00061C5E
 	private void CrossColourUpdate(Color colour)
 	{
 		colour.a = this._cross.color.a;
 		tk2dExtender.SetSpriteColour(this._cross, colour);
 	}
 
-	// Token: 0x06000825 RID: 2085 RVA: 0x00063A81 File Offset: 0x00061C81
-	public NewsCloseButton()
-	{
-	}
-
-	// Token: 0x040009B1 RID: 2481
 	private tk2dSprite _bg;
 
-	// Token: 0x040009B2 RID: 2482
 	private tk2dSprite _cross;
 
-	// Token: 0x040009B3 RID: 2483
 	public Color bgHoverColour;
 
-	// Token: 0x040009B4 RID: 2484
 	public Color bgNormalColour;
 
-	// Token: 0x040009B5 RID: 2485
 	public Color bgPressedColour;
 
-	// Token: 0x040009B6 RID: 2486
 	public Color crossPressedColour;
 
-	// Token: 0x040009B7 RID: 2487
 	private bool _hasStarted;
 
-	// Token: 0x040009B8 RID: 2488
 	private bool _isHighlighted;
 }

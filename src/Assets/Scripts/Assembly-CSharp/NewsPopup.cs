@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 
-// Token: 0x0200011A RID: 282
 public class NewsPopup : Popup
 {
-	// Token: 0x0600088A RID: 2186 RVA: 0x00066A84 File Offset: 0x00064C84
 	protected override void Start()
 	{
 		if (this._hasStarted)
@@ -34,7 +32,6 @@ public class NewsPopup : Popup
 		}
 	}
 
-	// Token: 0x0600088B RID: 2187 RVA: 0x00066C14 File Offset: 0x00064E14
 	public override void Open(float delay = 0f)
 	{
 		this.Start();
@@ -84,7 +81,6 @@ public class NewsPopup : Popup
 		}));
 	}
 
-	// Token: 0x0600088C RID: 2188 RVA: 0x00066DF4 File Offset: 0x00064FF4
 	public override void Close(float delay = 0f, bool isRemovingIncident = true, bool isRemoving = true)
 	{
 		this.DisableButtons();
@@ -110,7 +106,6 @@ public class NewsPopup : Popup
 		}));
 	}
 
-	// Token: 0x0600088D RID: 2189 RVA: 0x00066EC4 File Offset: 0x000650C4
 	protected override void OpenComplete()
 	{
 		this.EnableButtons();
@@ -121,7 +116,6 @@ public class NewsPopup : Popup
 		this._clicker.gameObject.SetActive(true);
 	}
 
-	// Token: 0x0600088E RID: 2190 RVA: 0x00066F22 File Offset: 0x00065122
 	protected override void SetupInternal(XMLNode node)
 	{
 		this.SetupImage(node);
@@ -191,7 +185,6 @@ public class NewsPopup : Popup
 		this._body.transform.localPosition = localPosition2;
 	}
 
-	// Token: 0x06000891 RID: 2193 RVA: 0x00067248 File Offset: 0x00065448
 	protected override void PlaceCharacter(Personality p, Transform holder)
 	{
 		if (p.type == PERSONALITY_TYPE.KID || (p.type == PERSONALITY_TYPE.PLAYER && AnnePersonality.GetPersonalityType() == PERSONALITY_TYPE.KID))
@@ -230,7 +223,6 @@ public class NewsPopup : Popup
 		}
 	}
 
-	// Token: 0x06000892 RID: 2194 RVA: 0x0006743C File Offset: 0x0006563C
 	protected override void CloseClick()
 	{
 		if (this._cost > 0)
@@ -248,23 +240,13 @@ public class NewsPopup : Popup
 		base.CloseClick();
 	}
 
-	// Token: 0x06000893 RID: 2195 RVA: 0x00067137 File Offset: 0x00065337
-	public NewsPopup()
-	{
-	}
-
-	// Token: 0x040009E9 RID: 2537
 	private Transform _btnClose;
 
-	// Token: 0x040009EA RID: 2538
 	private tk2dTextMesh _bodyLead;
 
-	// Token: 0x040009EB RID: 2539
 	private int _cost;
 
-	// Token: 0x040009EC RID: 2540
 	private Vector3 _orgBtnClosePos;
 
-	// Token: 0x040009ED RID: 2541
 	private Vector3 _moveBtnClosePos;
 }
