@@ -5,20 +5,20 @@ public class InfoPopup : Popup
 {
 	protected override void Start()
 	{
-		if (this._hasStarted)
+		if (_hasStarted)
 		{
 			return;
 		}
-		this._bgShadow = base.transform.FindChild("Background/Panel Shadow");
-		this._consequence = base.transform.FindChild("Text Consequence").GetComponent<tk2dTextMesh>();
-		this._consequenceShadow = base.transform.FindChild("Text Consequence Shadow").GetComponent<tk2dTextMesh>();
-		this._btn = base.transform.FindChild("Button Standard");
-		this._arrow = base.transform.FindChild("Background/Arrow");
-		this._arrowShadow = base.transform.FindChild("Background/Arrow Shadow");
-		this._bgShadow.gameObject.SetActive(false);
-		this._arrow.gameObject.SetActive(false);
-		this._arrowShadow.gameObject.SetActive(false);
-		this._arrowShadowScale = this._arrowShadow.localScale.x;
+		_bgShadow = transform.FindChild("Background/Panel Shadow");
+		_consequence = transform.FindChild("Text Consequence").GetComponent<tk2dTextMesh>();
+		_consequenceShadow = transform.FindChild("Text Consequence Shadow").GetComponent<tk2dTextMesh>();
+		_btn = transform.FindChild("Button Standard");
+		_arrow = transform.FindChild("Background/Arrow");
+		_arrowShadow = transform.FindChild("Background/Arrow Shadow");
+		_bgShadow.gameObject.SetActive(false);
+		_arrow.gameObject.SetActive(false);
+		_arrowShadow.gameObject.SetActive(false);
+		_arrowShadowScale = _arrowShadow.localScale.x;
 		base.Start();
 	}
 
@@ -84,16 +84,16 @@ public class InfoPopup : Popup
 
 	public override void TriggerCloseClick()
 	{
-		if (this._btn.gameObject.activeSelf)
+		if (_btn.gameObject.activeSelf)
 		{
-			this.OKClick();
+			OKClick();
 		}
 	}
 
 	protected override void SetupInternal(XMLNode node)
 	{
 		string value = node.GetValue("type._text");
-		Color color = this.neutralTitleColor;
+		Color color = neutralTitleColor;
 		if (value == INCIDENT_PANEL_TYPES.INFO_FIRE.ToString().ToLower())
 		{
 			string value2 = node.GetValue("fireBuilding._text");
@@ -115,57 +115,57 @@ public class InfoPopup : Popup
 		base.SetupInternal(node);
 		if (value == INCIDENT_PANEL_TYPES.INFO_NEGATIVE.ToString().ToLower() || value == INCIDENT_PANEL_TYPES.INFO_FIRE.ToString().ToLower())
 		{
-			color = this.negativeTitleColor;
+			color = negativeTitleColor;
 		}
 		else if (value == INCIDENT_PANEL_TYPES.INFO_POSITIVE.ToString().ToLower())
 		{
-			color = this.positiveTitleColor;
+			color = positiveTitleColor;
 		}
-		this._title.color = color;
+		_title.color = color;
 		string value4 = node.GetValue("button.(@id==OK)._text");
-		this.SetButtonLabel(this._btn, value4);
+		SetButtonLabel(_btn, value4);
 		if (value4 == string.Empty)
 		{
-			this._btnHeight = 0;
-			this._btn.gameObject.SetActive(false);
+			_btnHeight = 0;
+			_btn.gameObject.SetActive(false);
 		}
 		else
 		{
-			this._btnHeight = 72;
+			_btnHeight = 72;
 		}
-		string text = this._node.GetValue("costIncome._text");
+		string text = _node.GetValue("costIncome._text");
 		if (text != null && text.Length > 0)
 		{
 			text = text.Replace(" ", string.Empty);
-			this._cost = int.Parse(text);
+			_cost = int.Parse(text);
 		}
 		string text2 = node.GetValue("consequencePlayer._text");
 		if (text2 != null && text2.Length > 0)
 		{
-			text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(this._cost));
-			this._consequence.text = text2;
-			this._consequence.maxChars = text2.Length;
-			Bounds estimatedMeshBoundsForString = this._consequence.GetEstimatedMeshBoundsForString(text2);
-			this._consequenceHeight = Mathf.CeilToInt(estimatedMeshBoundsForString.size.y);
-			Color color2 = this.positiveTitleColor;
+			text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
+			_consequence.text = text2;
+			_consequence.maxChars = text2.Length;
+			Bounds estimatedMeshBoundsForString = _consequence.GetEstimatedMeshBoundsForString(text2);
+			_consequenceHeight = Mathf.CeilToInt(estimatedMeshBoundsForString.size.y);
+			Color color2 = positiveTitleColor;
 			string value5 = node.GetValue("consequencePlayer.@mood");
 			if (value5 == "-")
 			{
-				color2 = this.negativeTitleColor;
+				color2 = negativeTitleColor;
 			}
-			this._consequence.color = color2;
-			this._consequence.gameObject.SetActive(true);
-			this._consequenceShadow.text = text2;
-			this._consequenceShadow.maxChars = text2.Length;
-			this._consequenceShadow.gameObject.SetActive(true);
+			_consequence.color = color2;
+			_consequence.gameObject.SetActive(true);
+			_consequenceShadow.text = text2;
+			_consequenceShadow.maxChars = text2.Length;
+			_consequenceShadow.gameObject.SetActive(true);
 		}
 		else
 		{
-			this._consequence.gameObject.SetActive(false);
-			this._consequenceShadow.gameObject.SetActive(false);
+			_consequence.gameObject.SetActive(false);
+			_consequenceShadow.gameObject.SetActive(false);
 		}
-		float panelHeight = this.SetBgPanelHeight();
-		this.SetItemsPositions(panelHeight);
+		float panelHeight = SetBgPanelHeight();
+		SetItemsPositions(panelHeight);
 		text2 = node.GetValue("isTutorial._text");
 		bool flag = false;
 		if (text2 != null)
@@ -182,12 +182,12 @@ public class InfoPopup : Popup
 		zero.y = float.Parse(node2.GetValue("panelPosition.@y"));
 		text2 = node2.GetValue("panelArrowPosition._text");
 		TUTORIAL_ARROW_POS tutorial_ARROW_POS = (TUTORIAL_ARROW_POS)Enum.Parse(typeof(TUTORIAL_ARROW_POS), text2.ToUpper());
-		this.ActivateArrowAndPosition(tutorial_ARROW_POS, zero);
+		ActivateArrowAndPosition(tutorial_ARROW_POS, zero);
 		if (value4 == string.Empty)
 		{
 			return;
 		}
-		Vector3 localPosition = base.transform.localPosition;
+		Vector3 localPosition = transform.localPosition;
 		localPosition.x *= -1f;
 		localPosition.y *= -1f;
 	}
@@ -202,29 +202,29 @@ public class InfoPopup : Popup
 	protected override void OpenComplete()
 	{
 		base.OpenComplete();
-		if (this._btn.gameObject.activeSelf)
+		if (_btn.gameObject.activeSelf)
 		{
-			this._clicker.gameObject.SetActive(true);
+			_clicker.gameObject.SetActive(true);
 		}
 	}
 
 	private void ActivateArrowAndPosition(TUTORIAL_ARROW_POS posType, Vector2 dataPos)
 	{
-		if (!this._hasStarted)
+		if (!_hasStarted)
 		{
-			this.Start();
+			Start();
 		}
-		this._bgShadow.gameObject.SetActive(true);
-		this._arrow.gameObject.SetActive(true);
-		this._arrowShadow.gameObject.SetActive(true);
-		float y = this._bgPanel.localScale.z;
+		_bgShadow.gameObject.SetActive(true);
+		_arrow.gameObject.SetActive(true);
+		_arrowShadow.gameObject.SetActive(true);
+		float y = _bgPanel.localScale.z;
 		int num = 8;
-		Vector3 localPosition = base.transform.localPosition;
+		Vector3 localPosition = transform.localPosition;
 		localPosition.x = dataPos.x;
 		localPosition.y = dataPos.y;
 		Vector3 one = Vector3.one;
-		Vector3 localPosition2 = this._arrow.localPosition;
-		Vector3 eulerAngles = this._arrow.eulerAngles;
+		Vector3 localPosition2 = _arrow.localPosition;
+		Vector3 eulerAngles = _arrow.eulerAngles;
 		localPosition2.x = 0f;
 		localPosition2.y = 0f;
 		if (posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_LEFT || posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_MIDDLE || posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_RIGHT)
@@ -273,44 +273,44 @@ public class InfoPopup : Popup
 			localPosition2.x = 364f;
 			localPosition.x -= 444f;
 		}
-		this._arrow.localScale = one;
-		this._arrow.localPosition = localPosition2;
-		this._arrow.eulerAngles = eulerAngles;
-		one *= this._arrowShadowScale;
-		this._arrowShadow.localScale = one;
-		this._arrowShadow.eulerAngles = eulerAngles;
+		_arrow.localScale = one;
+		_arrow.localPosition = localPosition2;
+		_arrow.eulerAngles = eulerAngles;
+		one *= _arrowShadowScale;
+		_arrowShadow.localScale = one;
+		_arrowShadow.eulerAngles = eulerAngles;
 		localPosition2.z += 1f;
-		this._arrowShadow.localPosition = localPosition2;
-		base.transform.localPosition = localPosition;
+		_arrowShadow.localPosition = localPosition2;
+		transform.localPosition = localPosition;
 	}
 
 	private float SetBgPanelHeight()
 	{
 		float num = 0f;
-		if (this._imageHeight > 0)
+		if (_imageHeight > 0)
 		{
-			num += (float)(this._imageHeight + 8 + 50);
+			num += (float)(_imageHeight + 8 + 50);
 		}
 		else
 		{
 			num += 60f;
 		}
-		num += (float)(this._titleHeight + 40);
-		num += (float)(this._bodyHeight + 60);
-		if (this._consequenceHeight > 0)
+		num += (float)(_titleHeight + 40);
+		num += (float)(_bodyHeight + 60);
+		if (_consequenceHeight > 0)
 		{
-			num += (float)(this._consequenceHeight + 30);
+			num += (float)(_consequenceHeight + 30);
 		}
-		if (this._btnHeight > 0)
+		if (_btnHeight > 0)
 		{
-			num += (float)(this._btnHeight + 60);
+			num += (float)(_btnHeight + 60);
 		}
-		Vector3 localScale = this._bgPanel.localScale;
+		Vector3 localScale = _bgPanel.localScale;
 		localScale.z = num;
-		this._bgPanel.localScale = localScale;
-		localScale = this._bgShadow.localScale;
+		_bgPanel.localScale = localScale;
+		localScale = _bgShadow.localScale;
 		localScale.z = num + 10f;
-		this._bgShadow.localScale = localScale;
+		_bgShadow.localScale = localScale;
 		return num;
 	}
 
@@ -318,65 +318,65 @@ public class InfoPopup : Popup
 	{
 		float num = panelHeight * 0.5f;
 		float num2 = num;
-		if (this._imageHeight > 0)
+		if (_imageHeight > 0)
 		{
-			num2 -= 8f + (float)this._imageHeight * 0.5f;
-			Vector3 localPosition = this._image.transform.localPosition;
+			num2 -= 8f + (float)_imageHeight * 0.5f;
+			Vector3 localPosition = _image.transform.localPosition;
 			localPosition.y = num2;
-			this._image.transform.localPosition = localPosition;
-			num2 -= 50f + (float)this._imageHeight * 0.5f;
+			_image.transform.localPosition = localPosition;
+			num2 -= 50f + (float)_imageHeight * 0.5f;
 		}
 		else
 		{
 			num2 -= 60f;
 		}
-		Vector3 localPosition2 = this._title.transform.localPosition;
+		Vector3 localPosition2 = _title.transform.localPosition;
 		localPosition2.y = num2;
-		this._title.transform.localPosition = localPosition2;
-		localPosition2 = this._titleShadow.transform.localPosition;
+		_title.transform.localPosition = localPosition2;
+		localPosition2 = _titleShadow.transform.localPosition;
 		localPosition2.y = num2 - 1f;
-		this._titleShadow.transform.localPosition = localPosition2;
-		num2 -= (float)this._titleHeight;
+		_titleShadow.transform.localPosition = localPosition2;
+		num2 -= (float)_titleHeight;
 		num2 -= 40f;
-		localPosition2 = this._body.transform.localPosition;
+		localPosition2 = _body.transform.localPosition;
 		localPosition2.y = num2;
-		this._body.transform.localPosition = localPosition2;
-		num2 -= (float)this._bodyHeight;
-		if (this._consequenceHeight > 0)
+		_body.transform.localPosition = localPosition2;
+		num2 -= (float)_bodyHeight;
+		if (_consequenceHeight > 0)
 		{
 			num2 -= 30f;
-			localPosition2 = this._consequence.transform.localPosition;
+			localPosition2 = _consequence.transform.localPosition;
 			localPosition2.y = num2;
-			this._consequence.transform.localPosition = localPosition2;
-			localPosition2 = this._consequenceShadow.transform.localPosition;
+			_consequence.transform.localPosition = localPosition2;
+			localPosition2 = _consequenceShadow.transform.localPosition;
 			localPosition2.y = num2 - 1f;
-			this._consequenceShadow.transform.localPosition = localPosition2;
-			num2 -= (float)this._consequenceHeight;
+			_consequenceShadow.transform.localPosition = localPosition2;
+			num2 -= (float)_consequenceHeight;
 		}
-		if (this._btnHeight > 0)
+		if (_btnHeight > 0)
 		{
 			num2 -= 60f;
 			num2 -= 36f;
-			localPosition2 = this._btn.transform.localPosition;
+			localPosition2 = _btn.transform.localPosition;
 			localPosition2.y = num2;
-			this._btn.transform.localPosition = localPosition2;
+			_btn.transform.localPosition = localPosition2;
 			num2 -= 36f;
 		}
 	}
 
 	private void OKClick()
 	{
-		if (this._cost > 0)
+		if (_cost > 0)
 		{
-			MonoSingleton<MoneyManager>.instance.Earn(this._cost);
+			MonoSingleton<MoneyManager>.instance.Earn(_cost);
 		}
-		else if (this._cost < 0)
+		else if (_cost < 0)
 		{
-			MonoSingleton<MoneyManager>.instance.Spend(this._cost);
+			MonoSingleton<MoneyManager>.instance.Spend(_cost);
 		}
-		MonoSingleton<PeopleManager>.instance.AddSpecialOpinion(this._node.GetNode("opinion.0"), 90);
-		IncidentManipulationManager.Manipulate(this._node.GetValue("id._text"), -1);
-		base.CheckForTrigger(this._node, "triggerID", "triggerDelay");
+		MonoSingleton<PeopleManager>.instance.AddSpecialOpinion(_node.GetNode("opinion.0"), 90);
+		IncidentManipulationManager.Manipulate(_node.GetValue("id._text"), -1);
+		base.CheckForTrigger(_node, "triggerID", "triggerDelay");
 		base.Close(Popup.CLOSE_DELAY, true, true);
 	}
 

@@ -4,55 +4,55 @@ public class NewsCloseButton : MonoBehaviour
 {
 	private void Start()
 	{
-		if (!this._hasStarted)
+		if (!_hasStarted)
 		{
-			this._hasStarted = true;
+			_hasStarted = true;
 		}
-		this._bg = base.transform.FindChild("Background").GetComponent<tk2dSprite>();
-		this._cross = base.transform.FindChild("Cross").GetComponent<tk2dSprite>();
-		this._bg.color = this.bgNormalColour;
-		base.gameObject.SetActive(true);
+		_bg = transform.FindChild("Background").GetComponent<tk2dSprite>();
+		_cross = transform.FindChild("Cross").GetComponent<tk2dSprite>();
+		_bg.color = bgNormalColour;
+		gameObject.SetActive(true);
 	}
 
 	private void OnEnable()
 	{
-		if (this._hasStarted && this._isHighlighted)
+		if (_hasStarted && _isHighlighted)
 		{
-			this.OnHover(UICamera.IsHighlighted(base.gameObject));
+			OnHover(UICamera.IsHighlighted(gameObject));
 		}
 	}
 
 	private void OnDisable()
 	{
-		if (this._hasStarted)
+		if (_hasStarted)
 		{
-			iTween.Stop(this._bg.gameObject);
-			iTween.Stop(this._cross.gameObject);
+			iTween.Stop(_bg.gameObject);
+			iTween.Stop(_cross.gameObject);
 		}
 	}
 
 	private void OnPress(bool isPressed)
 	{
-		if (!base.enabled)
+		if (!enabled)
 		{
 			return;
 		}
-		if (!this._hasStarted)
+		if (!_hasStarted)
 		{
-			this.Start();
+			Start();
 		}
 		float num = 0.1f;
 		string value = "prs";
-		iTween.Stop(this._bg.gameObject);
-		iTween.Stop(this._cross.gameObject);
+		iTween.Stop(_bg.gameObject);
+		iTween.Stop(_cross.gameObject);
 		if (isPressed)
 		{
-			iTween.ValueTo(this._bg.gameObject, iTween.Hash(new object[]
+			iTween.ValueTo(_bg.gameObject, iTween.Hash(new object[]
 			{
 				"from",
-				this._bg.color,
+				_bg.color,
 				"to",
-				this.bgPressedColour,
+				bgPressedColour,
 				"name",
 				value,
 				"time",
@@ -62,14 +62,14 @@ public class NewsCloseButton : MonoBehaviour
 				"onupdate",
 				"BgColourUpdate",
 				"onupdatetarget",
-				base.gameObject
+				gameObject
 			}));
-			iTween.ValueTo(this._cross.gameObject, iTween.Hash(new object[]
+			iTween.ValueTo(_cross.gameObject, iTween.Hash(new object[]
 			{
 				"from",
-				this._cross.color,
+				_cross.color,
 				"to",
-				this.crossPressedColour,
+				crossPressedColour,
 				"name",
 				value,
 				"time",
@@ -79,17 +79,17 @@ public class NewsCloseButton : MonoBehaviour
 				"onupdate",
 				"CrossColourUpdate",
 				"onupdatetarget",
-				base.gameObject
+				gameObject
 			}));
 		}
 		else
 		{
-			iTween.ValueTo(this._bg.gameObject, iTween.Hash(new object[]
+			iTween.ValueTo(_bg.gameObject, iTween.Hash(new object[]
 			{
 				"from",
-				this._bg.color,
+				_bg.color,
 				"to",
-				this.bgNormalColour,
+				bgNormalColour,
 				"name",
 				value,
 				"time",
@@ -99,12 +99,12 @@ public class NewsCloseButton : MonoBehaviour
 				"onupdate",
 				"BgColourUpdate",
 				"onupdatetarget",
-				base.gameObject
+				gameObject
 			}));
-			iTween.ValueTo(this._cross.gameObject, iTween.Hash(new object[]
+			iTween.ValueTo(_cross.gameObject, iTween.Hash(new object[]
 			{
 				"from",
-				this._cross.color,
+				_cross.color,
 				"to",
 				new Color(1f, 1f, 1f, 1f),
 				"name",
@@ -116,32 +116,32 @@ public class NewsCloseButton : MonoBehaviour
 				"onupdate",
 				"CrossColourUpdate",
 				"onupdatetarget",
-				base.gameObject
+				gameObject
 			}));
 		}
 	}
 
 	private void OnHover(bool isOver)
 	{
-		if (!base.enabled)
+		if (!enabled)
 		{
 			return;
 		}
-		if (!this._hasStarted)
+		if (!_hasStarted)
 		{
-			this.Start();
+			Start();
 		}
 		float time = 0.3f;
 		string value = "hvr";
-		iTween.Stop(this._bg.gameObject);
+		iTween.Stop(_bg.gameObject);
 		if (isOver)
 		{
-			iTween.ValueTo(this._bg.gameObject, iTween.Hash(new object[]
+			iTween.ValueTo(_bg.gameObject, iTween.Hash(new object[]
 			{
 				"from",
-				this._bg.color,
+				_bg.color,
 				"to",
-				this.bgHoverColour,
+				bgHoverColour,
 				"name",
 				value,
 				"time",
@@ -151,18 +151,18 @@ public class NewsCloseButton : MonoBehaviour
 				"onupdate",
 				"BgColourUpdate",
 				"onupdatetarget",
-				base.gameObject
+				gameObject
 			}));
 		}
 		else
 		{
 			time = 0.5f;
-			iTween.ValueTo(this._bg.gameObject, iTween.Hash(new object[]
+			iTween.ValueTo(_bg.gameObject, iTween.Hash(new object[]
 			{
 				"from",
-				this._bg.color,
+				_bg.color,
 				"to",
-				this.bgNormalColour,
+				bgNormalColour,
 				"name",
 				value,
 				"time",
@@ -172,22 +172,22 @@ public class NewsCloseButton : MonoBehaviour
 				"onupdate",
 				"BgColourUpdate",
 				"onupdatetarget",
-				base.gameObject
+				gameObject
 			}));
 		}
-		this._isHighlighted = isOver;
+		_isHighlighted = isOver;
 	}
 
 	private void BgColourUpdate(Color colour)
 	{
-		colour.a = this._bg.color.a;
-		tk2dExtender.SetSpriteColour(this._bg, colour);
+		colour.a = _bg.color.a;
+		tk2dExtender.SetSpriteColour(_bg, colour);
 	}
 
 	private void CrossColourUpdate(Color colour)
 	{
-		colour.a = this._cross.color.a;
-		tk2dExtender.SetSpriteColour(this._cross, colour);
+		colour.a = _cross.color.a;
+		tk2dExtender.SetSpriteColour(_cross, colour);
 	}
 
 	private tk2dSprite _bg;

@@ -5,48 +5,48 @@ public class NewsPopup : Popup
 {
 	protected override void Start()
 	{
-		if (this._hasStarted)
+		if (_hasStarted)
 		{
 			return;
 		}
-		this._hasStarted = true;
-		this.animSpeedOpen = 1.5f;
-		this._btnClose = base.transform.Find("Close Button");
-		this._image = base.transform.Find("Image").GetComponent<tk2dSprite>();
-		this._title = base.transform.Find("Text Title").GetComponent<tk2dTextMesh>();
-		this._body = base.transform.Find("Text Body").GetComponent<tk2dTextMesh>();
-		this._bodyLead = base.transform.Find("Text Body Lead").GetComponent<tk2dTextMesh>();
-		this._clicker = base.transform.Find("Clicker");
-		Vector3 position = base.transform.position;
+		_hasStarted = true;
+		animSpeedOpen = 1.5f;
+		_btnClose = transform.Find("Close Button");
+		_image = transform.Find("Image").GetComponent<tk2dSprite>();
+		_title = transform.Find("Text Title").GetComponent<tk2dTextMesh>();
+		_body = transform.Find("Text Body").GetComponent<tk2dTextMesh>();
+		_bodyLead = transform.Find("Text Body Lead").GetComponent<tk2dTextMesh>();
+		_clicker = transform.Find("Clicker");
+		Vector3 position = transform.position;
 		position.z = -2500f;
-		base.transform.position = position;
-		this._orgBtnClosePos = this._btnClose.localPosition;
-		this._moveBtnClosePos = this._btnClose.localPosition;
-		this._moveBtnClosePos.x = this._moveBtnClosePos.x - 60f;
-		this._moveBtnClosePos.y = this._moveBtnClosePos.y - 60f;
-		this._btnClose.localPosition = this._moveBtnClosePos;
-		this._clicker.gameObject.SetActive(false);
-		if (this._node != null)
+		transform.position = position;
+		_orgBtnClosePos = _btnClose.localPosition;
+		_moveBtnClosePos = _btnClose.localPosition;
+		_moveBtnClosePos.x = _moveBtnClosePos.x - 60f;
+		_moveBtnClosePos.y = _moveBtnClosePos.y - 60f;
+		_btnClose.localPosition = _moveBtnClosePos;
+		_clicker.gameObject.SetActive(false);
+		if (_node != null)
 		{
-			this.SetupInternal(this._node);
+			SetupInternal(_node);
 		}
 	}
 
 	public override void Open(float delay = 0f)
 	{
-		this.Start();
-		if (!this.isTutorialMode)
+		Start();
+		if (!isTutorialMode)
 		{
 			MonoSingleton<GameManager>.instance.Pause(false, false);
 		}
-		this.DisableButtons();
-		iTween.Stop(base.gameObject);
-		iTween.ScaleTo(base.gameObject, iTween.Hash(new object[]
+		DisableButtons();
+		iTween.Stop(gameObject);
+		iTween.ScaleTo(gameObject, iTween.Hash(new object[]
 		{
 			"scale",
 			Vector3.one,
 			"time",
-			this.animSpeedOpen,
+			animSpeedOpen,
 			"delay",
 			delay,
 			"easetype",
@@ -54,26 +54,26 @@ public class NewsPopup : Popup
 			"oncomplete",
 			"OpenComplete"
 		}));
-		iTween.Stop(this._btnClose.gameObject);
-		iTween.MoveTo(this._btnClose.gameObject, iTween.Hash(new object[]
+		iTween.Stop(_btnClose.gameObject);
+		iTween.MoveTo(_btnClose.gameObject, iTween.Hash(new object[]
 		{
 			"position",
-			this._orgBtnClosePos,
+			_orgBtnClosePos,
 			"time",
 			0.4f,
 			"delay",
-			delay + this.animSpeedOpen - 0.4f,
+			delay + animSpeedOpen - 0.4f,
 			"islocal",
 			true,
 			"easetype",
 			iTween.EaseType.easeOutExpo
 		}));
-		iTween.RotateTo(base.gameObject, iTween.Hash(new object[]
+		iTween.RotateTo(gameObject, iTween.Hash(new object[]
 		{
 			"z",
 			-1080,
 			"time",
-			this.animSpeedOpen * 0.6f,
+			animSpeedOpen * 0.6f,
 			"delay",
 			delay,
 			"easetype",
@@ -83,18 +83,18 @@ public class NewsPopup : Popup
 
 	public override void Close(float delay = 0f, bool isRemovingIncident = true, bool isRemoving = true)
 	{
-		this.DisableButtons();
+		DisableButtons();
 		if (isRemovingIncident)
 		{
-			MonoSingleton<IncidentManager>.instance.RemoveIncindentFromActive(this._node.GetValue("id._text"));
+			MonoSingleton<IncidentManager>.instance.RemoveIncindentFromActive(_node.GetValue("id._text"));
 		}
-		iTween.Stop(base.gameObject);
-		iTween.ScaleTo(base.gameObject, iTween.Hash(new object[]
+		iTween.Stop(gameObject);
+		iTween.ScaleTo(gameObject, iTween.Hash(new object[]
 		{
 			"scale",
 			Vector3.zero,
 			"time",
-			this.animSpeedClose,
+			animSpeedClose,
 			"delay",
 			delay,
 			"easetype",
@@ -108,22 +108,22 @@ public class NewsPopup : Popup
 
 	protected override void OpenComplete()
 	{
-		this.EnableButtons();
-		iTween.Stop(base.gameObject);
-		Vector3 localEulerAngles = base.transform.localEulerAngles;
+		EnableButtons();
+		iTween.Stop(gameObject);
+		Vector3 localEulerAngles = transform.localEulerAngles;
 		localEulerAngles.z = 0f;
-		base.transform.localEulerAngles = localEulerAngles;
-		this._clicker.gameObject.SetActive(true);
+		transform.localEulerAngles = localEulerAngles;
+		_clicker.gameObject.SetActive(true);
 	}
 
 	protected override void SetupInternal(XMLNode node)
 	{
-		this.SetupImage(node);
-		string text = this._node.GetValue("costIncome._text");
+		SetupImage(node);
+		string text = _node.GetValue("costIncome._text");
 		if (text != null && text.Length > 0)
 		{
 			text = text.Replace(" ", string.Empty);
-			this._cost = int.Parse(text);
+			_cost = int.Parse(text);
 		}
 		string text2 = node.GetValue("title._text");
 		if (text2 == null)
@@ -131,13 +131,13 @@ public class NewsPopup : Popup
 			text2 = string.Empty;
 		}
 		text2 = text2.Replace("#NAME#", MonoSingleton<SettingsManager>.instance.chosenName).ToUpper();
-		text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(this._cost));
-		this._title.text = text2;
-		this._title.maxChars = text2.Length;
+		text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
+		_title.text = text2;
+		_title.maxChars = text2.Length;
 		if (text2.Length > 0)
 		{
-			Vector3 localPosition = this._title.transform.localPosition;
-			Bounds estimatedMeshBoundsForString = this._title.GetEstimatedMeshBoundsForString(text2);
+			Vector3 localPosition = _title.transform.localPosition;
+			Bounds estimatedMeshBoundsForString = _title.GetEstimatedMeshBoundsForString(text2);
 			float num = (float)Mathf.CeilToInt(estimatedMeshBoundsForString.size.y);
 			if (num < 110f)
 			{
@@ -147,7 +147,7 @@ public class NewsPopup : Popup
 			{
 				localPosition.y += 50f;
 			}
-			this._title.transform.localPosition = localPosition;
+			_title.transform.localPosition = localPosition;
 		}
 		text2 = node.GetValue("bodyLead._text");
 		if (text2 == null)
@@ -155,13 +155,13 @@ public class NewsPopup : Popup
 			text2 = string.Empty;
 		}
 		text2 = text2.Replace("#NAME#", MonoSingleton<SettingsManager>.instance.chosenName);
-		text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(this._cost));
-		this._bodyLead.text = text2;
-		this._bodyLead.maxChars = text2.Length;
+		text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
+		_bodyLead.text = text2;
+		_bodyLead.maxChars = text2.Length;
 		float num2 = 0f;
 		if (text2.Length > 0)
 		{
-			Bounds estimatedMeshBoundsForString = this._bodyLead.GetEstimatedMeshBoundsForString(text2);
+			Bounds estimatedMeshBoundsForString = _bodyLead.GetEstimatedMeshBoundsForString(text2);
 			num2 = (float)Mathf.CeilToInt(estimatedMeshBoundsForString.size.y);
 		}
 		text2 = node.GetValue("body._text");
@@ -170,19 +170,19 @@ public class NewsPopup : Popup
 			text2 = string.Empty;
 		}
 		text2 = text2.Replace("#NAME#", MonoSingleton<SettingsManager>.instance.chosenName);
-		text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(this._cost));
-		this._body.text = text2;
-		this._body.maxChars = text2.Length;
-		Vector3 localPosition2 = this._body.transform.localPosition;
+		text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
+		_body.text = text2;
+		_body.maxChars = text2.Length;
+		Vector3 localPosition2 = _body.transform.localPosition;
 		if (num2 == 0f)
 		{
-			localPosition2.y = this._bodyLead.transform.localPosition.y;
+			localPosition2.y = _bodyLead.transform.localPosition.y;
 		}
 		else
 		{
-			localPosition2.y = this._bodyLead.transform.localPosition.y - num2 - 50f;
+			localPosition2.y = _bodyLead.transform.localPosition.y - num2 - 50f;
 		}
-		this._body.transform.localPosition = localPosition2;
+		_body.transform.localPosition = localPosition2;
 	}
 
 	protected override void PlaceCharacter(Personality p, Transform holder)
@@ -225,18 +225,18 @@ public class NewsPopup : Popup
 
 	protected override void CloseClick()
 	{
-		if (this._cost > 0)
+		if (_cost > 0)
 		{
-			MonoSingleton<MoneyManager>.instance.Earn(this._cost);
+			MonoSingleton<MoneyManager>.instance.Earn(_cost);
 		}
-		else if (this._cost < 0)
+		else if (_cost < 0)
 		{
-			MonoSingleton<MoneyManager>.instance.Spend(this._cost);
+			MonoSingleton<MoneyManager>.instance.Spend(_cost);
 		}
-		this._clicker.gameObject.SetActive(false);
-		MonoSingleton<PeopleManager>.instance.AddSpecialOpinion(this._node.GetNode("opinion.0"), 90);
-		IncidentManipulationManager.Manipulate(this._node.GetValue("id._text"), -1);
-		base.CheckForTrigger(this._node, "triggerID", "triggerDelay");
+		_clicker.gameObject.SetActive(false);
+		MonoSingleton<PeopleManager>.instance.AddSpecialOpinion(_node.GetNode("opinion.0"), 90);
+		IncidentManipulationManager.Manipulate(_node.GetValue("id._text"), -1);
+		base.CheckForTrigger(_node, "triggerID", "triggerDelay");
 		base.CloseClick();
 	}
 
