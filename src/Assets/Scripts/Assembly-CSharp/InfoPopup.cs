@@ -24,62 +24,62 @@ public class InfoPopup : Popup
 
 	public static void AddArrowData(XMLNode node, Vector2 pos, Vector2 offset)
 	{
-		TUTORIAL_ARROW_POS tutorial_ARROW_POS = TUTORIAL_ARROW_POS.ARROW_POS_TOP_LEFT;
+		TUTORIAL_ARROW_POS posType = TUTORIAL_ARROW_POS.ARROW_POS_TOP_LEFT;
 		if (offset.x == 0f)
 		{
 			if (offset.y > 0f)
 			{
-				tutorial_ARROW_POS = TUTORIAL_ARROW_POS.ARROW_POS_BTM_MIDDLE;
+				posType = TUTORIAL_ARROW_POS.ARROW_POS_BTM_MIDDLE;
 			}
 			else
 			{
-				tutorial_ARROW_POS = TUTORIAL_ARROW_POS.ARROW_POS_TOP_MIDDLE;
+				posType = TUTORIAL_ARROW_POS.ARROW_POS_TOP_MIDDLE;
 			}
 		}
 		else if (offset.y == 0f)
 		{
 			if (offset.x > 0f)
 			{
-				tutorial_ARROW_POS = TUTORIAL_ARROW_POS.ARROW_POS_LEFT_MIDDLE;
+				posType = TUTORIAL_ARROW_POS.ARROW_POS_LEFT_MIDDLE;
 			}
 			else
 			{
-				tutorial_ARROW_POS = TUTORIAL_ARROW_POS.ARROW_POS_RIGHT_MIDDLE;
+				posType = TUTORIAL_ARROW_POS.ARROW_POS_RIGHT_MIDDLE;
 			}
 		}
 		else if (offset.x < 0f)
 		{
 			if (offset.y > 0f)
 			{
-				tutorial_ARROW_POS = TUTORIAL_ARROW_POS.ARROW_POS_BTM_RIGHT;
+				posType = TUTORIAL_ARROW_POS.ARROW_POS_BTM_RIGHT;
 			}
 			else
 			{
-				tutorial_ARROW_POS = TUTORIAL_ARROW_POS.ARROW_POS_TOP_RIGHT;
+				posType = TUTORIAL_ARROW_POS.ARROW_POS_TOP_RIGHT;
 			}
 		}
 		else if (offset.x > 0f)
 		{
 			if (offset.y > 0f)
 			{
-				tutorial_ARROW_POS = TUTORIAL_ARROW_POS.ARROW_POS_BTM_LEFT;
+				posType = TUTORIAL_ARROW_POS.ARROW_POS_BTM_LEFT;
 			}
 			else
 			{
-				tutorial_ARROW_POS = TUTORIAL_ARROW_POS.ARROW_POS_TOP_LEFT;
+				posType = TUTORIAL_ARROW_POS.ARROW_POS_TOP_LEFT;
 			}
 		}
 		node.SetTextValue("isTutorial", true.ToString());
-		XMLNode xmlnode = node.GetNode("tutorialData.0");
-		if (xmlnode == null)
+		XMLNode tutorialData = node.GetNode("tutorialData.0");
+		if (tutorialData == null)
 		{
 			node.SetTextValue("tutorialData", string.Empty);
-			xmlnode = node.GetNode("tutorialData.0");
+			tutorialData = node.GetNode("tutorialData.0");
 		}
-		xmlnode.SetValue("panelPosition", "@x", pos.x.ToString());
-		xmlnode.SetValue("panelPosition", "@y", pos.y.ToString());
-		xmlnode.SetTextValue("panelArrowPosition", tutorial_ARROW_POS.ToString());
-		xmlnode.SetTextValue("isShowingHighlight", false.ToString());
+		tutorialData.SetValue("panelPosition", "@x", pos.x.ToString());
+		tutorialData.SetValue("panelPosition", "@y", pos.y.ToString());
+		tutorialData.SetTextValue("panelArrowPosition", posType.ToString());
+		tutorialData.SetTextValue("isShowingHighlight", false.ToString());
 	}
 
 	public override void TriggerCloseClick()
@@ -92,39 +92,39 @@ public class InfoPopup : Popup
 
 	protected override void SetupInternal(XMLNode node)
 	{
-		string value = node.GetValue("type._text");
+		string type = node.GetValue("type._text");
 		Color color = neutralTitleColor;
-		if (value == INCIDENT_PANEL_TYPES.INFO_FIRE.ToString().ToLower())
+		if (type == INCIDENT_PANEL_TYPES.INFO_FIRE.ToString().ToLower())
 		{
-			string value2 = node.GetValue("fireBuilding._text");
-			string value3 = node.GetValue("id._text");
+			string fireBuilding = node.GetValue("fireBuilding._text");
+			string id = node.GetValue("id._text");
 			string suppressTag = null;
-			if (value3 == "FIRE_FIRST")
+			if (id == "FIRE_FIRST")
 			{
 				suppressTag = "Building - 3.2 House District 1";
 			}
-			Building buildingToBurnOfType = MonoSingleton<BuildingConfig>.instance.GetBuildingToBurnOfType(value2, suppressTag);
-			if (buildingToBurnOfType == null)
+			Building building = MonoSingleton<BuildingConfig>.instance.GetBuildingToBurnOfType(fireBuilding, suppressTag);
+			if (building == null)
 			{
 				base.Destroy();
 				return;
 			}
-			InfoPopup.AddArrowData(node, buildingToBurnOfType.transform.localPosition, buildingToBurnOfType.menuOffsetPosition);
-			buildingToBurnOfType.StartFire(false);
+			InfoPopup.AddArrowData(node, building.transform.localPosition, building.menuOffsetPosition);
+			building.StartFire(false);
 		}
 		base.SetupInternal(node);
-		if (value == INCIDENT_PANEL_TYPES.INFO_NEGATIVE.ToString().ToLower() || value == INCIDENT_PANEL_TYPES.INFO_FIRE.ToString().ToLower())
+		if (type == INCIDENT_PANEL_TYPES.INFO_NEGATIVE.ToString().ToLower() || type == INCIDENT_PANEL_TYPES.INFO_FIRE.ToString().ToLower())
 		{
 			color = negativeTitleColor;
 		}
-		else if (value == INCIDENT_PANEL_TYPES.INFO_POSITIVE.ToString().ToLower())
+		else if (type == INCIDENT_PANEL_TYPES.INFO_POSITIVE.ToString().ToLower())
 		{
 			color = positiveTitleColor;
 		}
 		_title.color = color;
-		string value4 = node.GetValue("button.(@id==OK)._text");
-		SetButtonLabel(_btn, value4);
-		if (value4 == string.Empty)
+		string buttonLabel = node.GetValue("button.(@id==OK)._text");
+		SetButtonLabel(_btn, buttonLabel);
+		if (buttonLabel == string.Empty)
 		{
 			_btnHeight = 0;
 			_btn.gameObject.SetActive(false);
@@ -133,30 +133,30 @@ public class InfoPopup : Popup
 		{
 			_btnHeight = 72;
 		}
-		string text = _node.GetValue("costIncome._text");
+		string costIncome = _node.GetValue("costIncome._text");
+		if (costIncome != null && costIncome.Length > 0)
+		{
+			costIncome = costIncome.Replace(" ", string.Empty);
+			_cost = int.Parse(costIncome);
+		}
+		string text = node.GetValue("consequencePlayer._text");
 		if (text != null && text.Length > 0)
 		{
-			text = text.Replace(" ", string.Empty);
-			_cost = int.Parse(text);
-		}
-		string text2 = node.GetValue("consequencePlayer._text");
-		if (text2 != null && text2.Length > 0)
-		{
-			text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
-			_consequence.text = text2;
-			_consequence.maxChars = text2.Length;
-			Bounds estimatedMeshBoundsForString = _consequence.GetEstimatedMeshBoundsForString(text2);
-			_consequenceHeight = Mathf.CeilToInt(estimatedMeshBoundsForString.size.y);
-			Color color2 = positiveTitleColor;
-			string value5 = node.GetValue("consequencePlayer.@mood");
-			if (value5 == "-")
+			text = text.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
+			_consequence.text = text;
+			_consequence.maxChars = text.Length;
+			Bounds bounds = _consequence.GetEstimatedMeshBoundsForString(text);
+			_consequenceHeight = Mathf.CeilToInt(bounds.size.y);
+			Color consequenceColor = positiveTitleColor;
+			string mood = node.GetValue("consequencePlayer.@mood");
+			if (mood == "-")
 			{
-				color2 = negativeTitleColor;
+				consequenceColor = negativeTitleColor;
 			}
-			_consequence.color = color2;
+			_consequence.color = consequenceColor;
 			_consequence.gameObject.SetActive(true);
-			_consequenceShadow.text = text2;
-			_consequenceShadow.maxChars = text2.Length;
+			_consequenceShadow.text = text;
+			_consequenceShadow.maxChars = text.Length;
 			_consequenceShadow.gameObject.SetActive(true);
 		}
 		else
@@ -166,24 +166,24 @@ public class InfoPopup : Popup
 		}
 		float panelHeight = SetBgPanelHeight();
 		SetItemsPositions(panelHeight);
-		text2 = node.GetValue("isTutorial._text");
-		bool flag = false;
-		if (text2 != null)
+		text = node.GetValue("isTutorial._text");
+		bool isTutorial = false;
+		if (text != null)
 		{
-			flag = bool.Parse(text2);
+			isTutorial = bool.Parse(text);
 		}
-		if (!flag)
+		if (!isTutorial)
 		{
 			return;
 		}
-		XMLNode node2 = node.GetNode("tutorialData.0");
-		Vector2 zero = Vector2.zero;
-		zero.x = float.Parse(node2.GetValue("panelPosition.@x"));
-		zero.y = float.Parse(node2.GetValue("panelPosition.@y"));
-		text2 = node2.GetValue("panelArrowPosition._text");
-		TUTORIAL_ARROW_POS tutorial_ARROW_POS = (TUTORIAL_ARROW_POS)Enum.Parse(typeof(TUTORIAL_ARROW_POS), text2.ToUpper());
-		ActivateArrowAndPosition(tutorial_ARROW_POS, zero);
-		if (value4 == string.Empty)
+		XMLNode tutorialData = node.GetNode("tutorialData.0");
+		Vector2 panelPos = Vector2.zero;
+		panelPos.x = float.Parse(tutorialData.GetValue("panelPosition.@x"));
+		panelPos.y = float.Parse(tutorialData.GetValue("panelPosition.@y"));
+		text = tutorialData.GetValue("panelArrowPosition._text");
+		TUTORIAL_ARROW_POS posType = (TUTORIAL_ARROW_POS)Enum.Parse(typeof(TUTORIAL_ARROW_POS), text.ToUpper());
+		ActivateArrowAndPosition(posType, panelPos);
+		if (buttonLabel == string.Empty)
 		{
 			return;
 		}
@@ -194,9 +194,9 @@ public class InfoPopup : Popup
 
 	protected void SetButtonLabel(Transform btn, string label)
 	{
-		tk2dTextMesh component = btn.FindChild("Text").GetComponent<tk2dTextMesh>();
-		tk2dTextMesh component2 = btn.FindChild("Shadow").GetComponent<tk2dTextMesh>();
-		component.text = (component2.text = label);
+		tk2dTextMesh text = btn.FindChild("Text").GetComponent<tk2dTextMesh>();
+		tk2dTextMesh textShadow = btn.FindChild("Shadow").GetComponent<tk2dTextMesh>();
+		text.text = (textShadow.text = label);
 	}
 
 	protected override void OpenComplete()
@@ -217,150 +217,150 @@ public class InfoPopup : Popup
 		_bgShadow.gameObject.SetActive(true);
 		_arrow.gameObject.SetActive(true);
 		_arrowShadow.gameObject.SetActive(true);
-		float y = _bgPanel.localScale.z;
-		int num = 8;
-		Vector3 localPosition = transform.localPosition;
-		localPosition.x = dataPos.x;
-		localPosition.y = dataPos.y;
-		Vector3 one = Vector3.one;
-		Vector3 localPosition2 = _arrow.localPosition;
-		Vector3 eulerAngles = _arrow.eulerAngles;
-		localPosition2.x = 0f;
-		localPosition2.y = 0f;
+		float bgHeight = _bgPanel.localScale.z;
+		int buffer = 8;
+		Vector3 panelPos = transform.localPosition;
+		panelPos.x = dataPos.x;
+		panelPos.y = dataPos.y;
+		Vector3 arrowScale = Vector3.one;
+		Vector3 arrowPos = _arrow.localPosition;
+		Vector3 arrowRot = _arrow.eulerAngles;
+		arrowPos.x = 0f;
+		arrowPos.y = 0f;
 		if (posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_LEFT || posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_MIDDLE || posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_RIGHT)
 		{
-			localPosition2.y = y * 0.5f + 36.5f - (float)num;
-			localPosition.y -= y * 0.5f + 73f;
+			arrowPos.y = bgHeight * 0.5f + 36.5f - (float)buffer;
+			panelPos.y -= bgHeight * 0.5f + 73f;
 		}
 		else if (posType == TUTORIAL_ARROW_POS.ARROW_POS_BTM_LEFT || posType == TUTORIAL_ARROW_POS.ARROW_POS_BTM_MIDDLE || posType == TUTORIAL_ARROW_POS.ARROW_POS_BTM_RIGHT)
 		{
-			localPosition2.y = -(y * 0.5f) - 36.5f + (float)num;
-			localPosition.y += y * 0.5f + 73f;
-			one.y = -1f;
+			arrowPos.y = -(bgHeight * 0.5f) - 36.5f + (float)buffer;
+			panelPos.y += bgHeight * 0.5f + 73f;
+			arrowScale.y = -1f;
 		}
 		else if (posType == TUTORIAL_ARROW_POS.ARROW_POS_LEFT_TOP || posType == TUTORIAL_ARROW_POS.ARROW_POS_RIGHT_TOP)
 		{
-			localPosition2.y = y * 0.5f - 30f;
-			localPosition.y -= y * 0.5f;
+			arrowPos.y = bgHeight * 0.5f - 30f;
+			panelPos.y -= bgHeight * 0.5f;
 		}
 		else if (posType == TUTORIAL_ARROW_POS.ARROW_POS_RIGHT_BTM || posType == TUTORIAL_ARROW_POS.ARROW_POS_LEFT_BTM)
 		{
-			localPosition2.y = -(y * 0.5f) + 30f;
-			localPosition.y += y * 0.5f;
-			one.x = -1f;
+			arrowPos.y = -(bgHeight * 0.5f) + 30f;
+			panelPos.y += bgHeight * 0.5f;
+			arrowScale.x = -1f;
 		}
 		if (posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_LEFT || posType == TUTORIAL_ARROW_POS.ARROW_POS_BTM_LEFT)
 		{
-			localPosition.x += 313f;
-			localPosition2.x = -305f;
+			panelPos.x += 313f;
+			arrowPos.x = -305f;
 		}
 		else if (posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_RIGHT || posType == TUTORIAL_ARROW_POS.ARROW_POS_BTM_RIGHT)
 		{
-			localPosition.x -= 313f;
-			one.x = -1f;
-			localPosition2.x = 305f;
+			panelPos.x -= 313f;
+			arrowScale.x = -1f;
+			arrowPos.x = 305f;
 		}
 		else if (posType == TUTORIAL_ARROW_POS.ARROW_POS_LEFT_TOP || posType == TUTORIAL_ARROW_POS.ARROW_POS_LEFT_MIDDLE || posType == TUTORIAL_ARROW_POS.ARROW_POS_LEFT_BTM)
 		{
-			one.y = -1f;
-			eulerAngles.z = 90f;
-			localPosition2.x = -364f;
-			localPosition.x += 444f;
+			arrowScale.y = -1f;
+			arrowRot.z = 90f;
+			arrowPos.x = -364f;
+			panelPos.x += 444f;
 		}
 		else if (posType == TUTORIAL_ARROW_POS.ARROW_POS_RIGHT_TOP || posType == TUTORIAL_ARROW_POS.ARROW_POS_RIGHT_MIDDLE || posType == TUTORIAL_ARROW_POS.ARROW_POS_RIGHT_BTM)
 		{
-			eulerAngles.z = 90f;
-			localPosition2.x = 364f;
-			localPosition.x -= 444f;
+			arrowRot.z = 90f;
+			arrowPos.x = 364f;
+			panelPos.x -= 444f;
 		}
-		_arrow.localScale = one;
-		_arrow.localPosition = localPosition2;
-		_arrow.eulerAngles = eulerAngles;
-		one *= _arrowShadowScale;
-		_arrowShadow.localScale = one;
-		_arrowShadow.eulerAngles = eulerAngles;
-		localPosition2.z += 1f;
-		_arrowShadow.localPosition = localPosition2;
-		transform.localPosition = localPosition;
+		_arrow.localScale = arrowScale;
+		_arrow.localPosition = arrowPos;
+		_arrow.eulerAngles = arrowRot;
+		arrowScale *= _arrowShadowScale;
+		_arrowShadow.localScale = arrowScale;
+		_arrowShadow.eulerAngles = arrowRot;
+		arrowPos.z += 1f;
+		_arrowShadow.localPosition = arrowPos;
+		transform.localPosition = panelPos;
 	}
 
 	private float SetBgPanelHeight()
 	{
-		float num = 0f;
+		float height = 0f;
 		if (_imageHeight > 0)
 		{
-			num += (float)(_imageHeight + 8 + 50);
+			height += (float)(_imageHeight + 8 + 50);
 		}
 		else
 		{
-			num += 60f;
+			height += 60f;
 		}
-		num += (float)(_titleHeight + 40);
-		num += (float)(_bodyHeight + 60);
+		height += (float)(_titleHeight + 40);
+		height += (float)(_bodyHeight + 60);
 		if (_consequenceHeight > 0)
 		{
-			num += (float)(_consequenceHeight + 30);
+			height += (float)(_consequenceHeight + 30);
 		}
 		if (_btnHeight > 0)
 		{
-			num += (float)(_btnHeight + 60);
+			height += (float)(_btnHeight + 60);
 		}
 		Vector3 localScale = _bgPanel.localScale;
-		localScale.z = num;
+		localScale.z = height;
 		_bgPanel.localScale = localScale;
 		localScale = _bgShadow.localScale;
-		localScale.z = num + 10f;
+		localScale.z = height + 10f;
 		_bgShadow.localScale = localScale;
-		return num;
+		return height;
 	}
 
 	private void SetItemsPositions(float panelHeight)
 	{
-		float num = panelHeight * 0.5f;
-		float num2 = num;
+		float top = panelHeight * 0.5f;
+		float y = top;
 		if (_imageHeight > 0)
 		{
-			num2 -= 8f + (float)_imageHeight * 0.5f;
+			y -= 8f + (float)_imageHeight * 0.5f;
 			Vector3 localPosition = _image.transform.localPosition;
-			localPosition.y = num2;
+			localPosition.y = y;
 			_image.transform.localPosition = localPosition;
-			num2 -= 50f + (float)_imageHeight * 0.5f;
+			y -= 50f + (float)_imageHeight * 0.5f;
 		}
 		else
 		{
-			num2 -= 60f;
+			y -= 60f;
 		}
-		Vector3 localPosition2 = _title.transform.localPosition;
-		localPosition2.y = num2;
-		_title.transform.localPosition = localPosition2;
-		localPosition2 = _titleShadow.transform.localPosition;
-		localPosition2.y = num2 - 1f;
-		_titleShadow.transform.localPosition = localPosition2;
-		num2 -= (float)_titleHeight;
-		num2 -= 40f;
-		localPosition2 = _body.transform.localPosition;
-		localPosition2.y = num2;
-		_body.transform.localPosition = localPosition2;
-		num2 -= (float)_bodyHeight;
+		Vector3 pos = _title.transform.localPosition;
+		pos.y = y;
+		_title.transform.localPosition = pos;
+		pos = _titleShadow.transform.localPosition;
+		pos.y = y - 1f;
+		_titleShadow.transform.localPosition = pos;
+		y -= (float)_titleHeight;
+		y -= 40f;
+		pos = _body.transform.localPosition;
+		pos.y = y;
+		_body.transform.localPosition = pos;
+		y -= (float)_bodyHeight;
 		if (_consequenceHeight > 0)
 		{
-			num2 -= 30f;
-			localPosition2 = _consequence.transform.localPosition;
-			localPosition2.y = num2;
-			_consequence.transform.localPosition = localPosition2;
-			localPosition2 = _consequenceShadow.transform.localPosition;
-			localPosition2.y = num2 - 1f;
-			_consequenceShadow.transform.localPosition = localPosition2;
-			num2 -= (float)_consequenceHeight;
+			y -= 30f;
+			pos = _consequence.transform.localPosition;
+			pos.y = y;
+			_consequence.transform.localPosition = pos;
+			pos = _consequenceShadow.transform.localPosition;
+			pos.y = y - 1f;
+			_consequenceShadow.transform.localPosition = pos;
+			y -= (float)_consequenceHeight;
 		}
 		if (_btnHeight > 0)
 		{
-			num2 -= 60f;
-			num2 -= 36f;
-			localPosition2 = _btn.transform.localPosition;
-			localPosition2.y = num2;
-			_btn.transform.localPosition = localPosition2;
-			num2 -= 36f;
+			y -= 60f;
+			y -= 36f;
+			pos = _btn.transform.localPosition;
+			pos.y = y;
+			_btn.transform.localPosition = pos;
+			y -= 36f;
 		}
 	}
 
