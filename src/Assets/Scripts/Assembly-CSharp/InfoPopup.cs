@@ -131,7 +131,7 @@ public class InfoPopup : Popup
 		}
 		else
 		{
-			_btnHeight = 72;
+			_btnHeight = BTN_HEIGHT;
 		}
 		string costIncome = _node.GetValue("costIncome._text");
 		if (costIncome != null && costIncome.Length > 0)
@@ -196,7 +196,7 @@ public class InfoPopup : Popup
 	{
 		tk2dTextMesh text = btn.FindChild("Text").GetComponent<tk2dTextMesh>();
 		tk2dTextMesh textShadow = btn.FindChild("Shadow").GetComponent<tk2dTextMesh>();
-		text.text = (textShadow.text = label);
+		text.text = textShadow.text = label;
 	}
 
 	protected override void OpenComplete()
@@ -229,13 +229,13 @@ public class InfoPopup : Popup
 		arrowPos.y = 0f;
 		if (posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_LEFT || posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_MIDDLE || posType == TUTORIAL_ARROW_POS.ARROW_POS_TOP_RIGHT)
 		{
-			arrowPos.y = bgHeight * 0.5f + 36.5f - (float)buffer;
-			panelPos.y -= bgHeight * 0.5f + 73f;
+			arrowPos.y = bgHeight * 0.5f + 36.5f - buffer;
+			panelPos.y -= bgHeight * 0.5f + ARROW_HEIGHT;
 		}
 		else if (posType == TUTORIAL_ARROW_POS.ARROW_POS_BTM_LEFT || posType == TUTORIAL_ARROW_POS.ARROW_POS_BTM_MIDDLE || posType == TUTORIAL_ARROW_POS.ARROW_POS_BTM_RIGHT)
 		{
-			arrowPos.y = -(bgHeight * 0.5f) - 36.5f + (float)buffer;
-			panelPos.y += bgHeight * 0.5f + 73f;
+			arrowPos.y = -(bgHeight * 0.5f) - 36.5f + buffer;
+			panelPos.y += bgHeight * 0.5f + ARROW_HEIGHT;
 			arrowScale.y = -1f;
 		}
 		else if (posType == TUTORIAL_ARROW_POS.ARROW_POS_LEFT_TOP || posType == TUTORIAL_ARROW_POS.ARROW_POS_RIGHT_TOP)
@@ -289,27 +289,27 @@ public class InfoPopup : Popup
 		float height = 0f;
 		if (_imageHeight > 0)
 		{
-			height += (float)(_imageHeight + 8 + 50);
+			height += _imageHeight + BG_IMAGE_BUFFER + IMAGE_TITLE_BUFFER;
 		}
 		else
 		{
-			height += 60f;
+			height += BG_TOP_BTM_BUFFER;
 		}
-		height += (float)(_titleHeight + 40);
-		height += (float)(_bodyHeight + 60);
+		height += _titleHeight + TITLE_BODY_BUFFER;
+		height += _bodyHeight + BODY_BUTTON_BUFFER;
 		if (_consequenceHeight > 0)
 		{
-			height += (float)(_consequenceHeight + 30);
+			height += _consequenceHeight + BODY_CONSEQUENCE_BUFFER;
 		}
 		if (_btnHeight > 0)
 		{
-			height += (float)(_btnHeight + 60);
+			height += _btnHeight + BODY_BUTTON_BUFFER;
 		}
 		Vector3 localScale = _bgPanel.localScale;
 		localScale.z = height;
 		_bgPanel.localScale = localScale;
 		localScale = _bgShadow.localScale;
-		localScale.z = height + 10f;
+		localScale.z = height + SHADOW_SIZE;
 		_bgShadow.localScale = localScale;
 		return height;
 	}
@@ -320,15 +320,15 @@ public class InfoPopup : Popup
 		float y = top;
 		if (_imageHeight > 0)
 		{
-			y -= 8f + (float)_imageHeight * 0.5f;
+			y -= BG_IMAGE_BUFFER + _imageHeight * 0.5f;
 			Vector3 localPosition = _image.transform.localPosition;
 			localPosition.y = y;
 			_image.transform.localPosition = localPosition;
-			y -= 50f + (float)_imageHeight * 0.5f;
+			y -= IMAGE_TITLE_BUFFER + _imageHeight * 0.5f;
 		}
 		else
 		{
-			y -= 60f;
+			y -= BG_TOP_BTM_BUFFER;
 		}
 		Vector3 pos = _title.transform.localPosition;
 		pos.y = y;
@@ -336,26 +336,26 @@ public class InfoPopup : Popup
 		pos = _titleShadow.transform.localPosition;
 		pos.y = y - 1f;
 		_titleShadow.transform.localPosition = pos;
-		y -= (float)_titleHeight;
-		y -= 40f;
+		y -= _titleHeight;
+		y -= TITLE_BODY_BUFFER;
 		pos = _body.transform.localPosition;
 		pos.y = y;
 		_body.transform.localPosition = pos;
-		y -= (float)_bodyHeight;
+		y -= _bodyHeight;
 		if (_consequenceHeight > 0)
 		{
-			y -= 30f;
+			y -= BODY_CONSEQUENCE_BUFFER;
 			pos = _consequence.transform.localPosition;
 			pos.y = y;
 			_consequence.transform.localPosition = pos;
 			pos = _consequenceShadow.transform.localPosition;
 			pos.y = y - 1f;
 			_consequenceShadow.transform.localPosition = pos;
-			y -= (float)_consequenceHeight;
+			y -= _consequenceHeight;
 		}
 		if (_btnHeight > 0)
 		{
-			y -= 60f;
+			y -= BODY_BUTTON_BUFFER;
 			y -= 36f;
 			pos = _btn.transform.localPosition;
 			pos.y = y;
@@ -380,7 +380,7 @@ public class InfoPopup : Popup
 		base.Close(Popup.CLOSE_DELAY, true, true);
 	}
 
-	public new const int ARROW_HEIGHT = 73;
+	public const int ARROW_HEIGHT = 73;
 
 	private const int SHADOW_SIZE = 10;
 
