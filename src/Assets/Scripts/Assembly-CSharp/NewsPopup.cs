@@ -22,8 +22,8 @@ public class NewsPopup : Popup
 		transform.position = position;
 		_orgBtnClosePos = _btnClose.localPosition;
 		_moveBtnClosePos = _btnClose.localPosition;
-		_moveBtnClosePos.x = _moveBtnClosePos.x - 60f;
-		_moveBtnClosePos.y = _moveBtnClosePos.y - 60f;
+		_moveBtnClosePos.x -= 60f;
+		_moveBtnClosePos.y -= 60f;
 		_btnClose.localPosition = _moveBtnClosePos;
 		_clicker.gameObject.SetActive(false);
 		if (_node != null)
@@ -119,70 +119,70 @@ public class NewsPopup : Popup
 	protected override void SetupInternal(XMLNode node)
 	{
 		SetupImage(node);
-		string text = _node.GetValue("costIncome._text");
-		if (text != null && text.Length > 0)
+		string costIncome = _node.GetValue("costIncome._text");
+		if (costIncome != null && costIncome.Length > 0)
 		{
-			text = text.Replace(" ", string.Empty);
-			_cost = int.Parse(text);
+			costIncome = costIncome.Replace(" ", string.Empty);
+			_cost = int.Parse(costIncome);
 		}
-		string text2 = node.GetValue("title._text");
-		if (text2 == null)
+		string text = node.GetValue("title._text");
+		if (text == null)
 		{
-			text2 = string.Empty;
+			text = string.Empty;
 		}
-		text2 = text2.Replace("#NAME#", MonoSingleton<SettingsManager>.instance.chosenName).ToUpper();
-		text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
-		_title.text = text2;
-		_title.maxChars = text2.Length;
-		if (text2.Length > 0)
+		text = text.Replace("#NAME#", MonoSingleton<SettingsManager>.instance.chosenName).ToUpper();
+		text = text.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
+		_title.text = text;
+		_title.maxChars = text.Length;
+		if (text.Length > 0)
 		{
-			Vector3 localPosition = _title.transform.localPosition;
-			Bounds estimatedMeshBoundsForString = _title.GetEstimatedMeshBoundsForString(text2);
-			float num = (float)Mathf.CeilToInt(estimatedMeshBoundsForString.size.y);
-			if (num < 110f)
+			Vector3 titlePos = _title.transform.localPosition;
+			Bounds bounds = _title.GetEstimatedMeshBoundsForString(text);
+			float titleHeight = Mathf.CeilToInt(bounds.size.y);
+			if (titleHeight < 110f)
 			{
-				localPosition.y -= 50f;
+				titlePos.y -= 50f;
 			}
-			else if (num >= 210f)
+			else if (titleHeight >= 210f)
 			{
-				localPosition.y += 50f;
+				titlePos.y += 50f;
 			}
-			_title.transform.localPosition = localPosition;
+			_title.transform.localPosition = titlePos;
 		}
-		text2 = node.GetValue("bodyLead._text");
-		if (text2 == null)
+		text = node.GetValue("bodyLead._text");
+		if (text == null)
 		{
-			text2 = string.Empty;
+			text = string.Empty;
 		}
-		text2 = text2.Replace("#NAME#", MonoSingleton<SettingsManager>.instance.chosenName);
-		text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
-		_bodyLead.text = text2;
-		_bodyLead.maxChars = text2.Length;
-		float num2 = 0f;
-		if (text2.Length > 0)
+		text = text.Replace("#NAME#", MonoSingleton<SettingsManager>.instance.chosenName);
+		text = text.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
+		_bodyLead.text = text;
+		_bodyLead.maxChars = text.Length;
+		float bodyLeadHeight = 0f;
+		if (text.Length > 0)
 		{
-			Bounds estimatedMeshBoundsForString = _bodyLead.GetEstimatedMeshBoundsForString(text2);
-			num2 = (float)Mathf.CeilToInt(estimatedMeshBoundsForString.size.y);
+			Bounds bounds = _bodyLead.GetEstimatedMeshBoundsForString(text);
+			bodyLeadHeight = Mathf.CeilToInt(bounds.size.y);
 		}
-		text2 = node.GetValue("body._text");
-		if (text2 == null)
+		text = node.GetValue("body._text");
+		if (text == null)
 		{
-			text2 = string.Empty;
+			text = string.Empty;
 		}
-		text2 = text2.Replace("#NAME#", MonoSingleton<SettingsManager>.instance.chosenName);
-		text2 = text2.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
-		_body.text = text2;
-		_body.maxChars = text2.Length;
-		Vector3 localPosition2 = _body.transform.localPosition;
-		if (num2 == 0f)
+		text = text.Replace("#NAME#", MonoSingleton<SettingsManager>.instance.chosenName);
+		text = text.Replace(Popup.PRICE_TAG, MoneyManager.MoneyToString(_cost));
+		_body.text = text;
+		_body.maxChars = text.Length;
+		Vector3 bodyPos = _body.transform.localPosition;
+		if (bodyLeadHeight == 0f)
 		{
-			localPosition2.y = _bodyLead.transform.localPosition.y;
+			bodyPos.y = _bodyLead.transform.localPosition.y;
 		}
 		else
 		{
-			localPosition2.y = _bodyLead.transform.localPosition.y - num2 - 50f;
+			bodyPos.y = _bodyLead.transform.localPosition.y - bodyLeadHeight - 50f;
 		}
-		_body.transform.localPosition = localPosition2;
+		_body.transform.localPosition = bodyPos;
 	}
 
 	protected override void PlaceCharacter(Personality p, Transform holder)
@@ -195,31 +195,31 @@ public class NewsPopup : Popup
 		}
 		else if (p.type == PERSONALITY_TYPE.YOUTH || (p.type == PERSONALITY_TYPE.PLAYER && AnnePersonality.GetPersonalityType() == PERSONALITY_TYPE.YOUTH))
 		{
-			Vector3 localPosition2 = holder.transform.localPosition;
-			localPosition2.y += 100f;
-			holder.transform.localPosition = localPosition2;
+			Vector3 localPosition = holder.transform.localPosition;
+			localPosition.y += 100f;
+			holder.transform.localPosition = localPosition;
 		}
 		else if (p.type == PERSONALITY_TYPE.PENSIONEER)
 		{
-			Vector3 localPosition3 = holder.transform.localPosition;
-			localPosition3.y += 80f;
+			Vector3 localPosition = holder.transform.localPosition;
+			localPosition.y += 80f;
 			if (p.gender == GENDER.FEMALE)
 			{
-				localPosition3.y += 50f;
+				localPosition.y += 50f;
 			}
-			holder.transform.localPosition = localPosition3;
+			holder.transform.localPosition = localPosition;
 		}
 		else if (p.type == PERSONALITY_TYPE.POSH_MAN)
 		{
-			Vector3 localPosition4 = holder.transform.localPosition;
-			localPosition4.y -= 30f;
-			holder.transform.localPosition = localPosition4;
+			Vector3 localPosition = holder.transform.localPosition;
+			localPosition.y -= 30f;
+			holder.transform.localPosition = localPosition;
 		}
 		else if (p.gender == GENDER.FEMALE)
 		{
-			Vector3 localPosition5 = holder.transform.localPosition;
-			localPosition5.y += 30f;
-			holder.transform.localPosition = localPosition5;
+			Vector3 localPosition = holder.transform.localPosition;
+			localPosition.y += 30f;
+			holder.transform.localPosition = localPosition;
 		}
 	}
 
