@@ -41,8 +41,8 @@ public class NewsCloseButton : MonoBehaviour
 		{
 			Start();
 		}
-		float num = 0.1f;
-		string value = "prs";
+		float time = 0.1f;
+		string tweenName = "prs";
 		iTween.Stop(_bg.gameObject);
 		iTween.Stop(_cross.gameObject);
 		if (isPressed)
@@ -54,9 +54,9 @@ public class NewsCloseButton : MonoBehaviour
 				"to",
 				bgPressedColour,
 				"name",
-				value,
+				tweenName,
 				"time",
-				num,
+				time,
 				"easetype",
 				iTween.EaseType.easeOutQuad,
 				"onupdate",
@@ -71,9 +71,9 @@ public class NewsCloseButton : MonoBehaviour
 				"to",
 				crossPressedColour,
 				"name",
-				value,
+				tweenName,
 				"time",
-				num,
+				time,
 				"easetype",
 				iTween.EaseType.easeOutQuad,
 				"onupdate",
@@ -91,9 +91,9 @@ public class NewsCloseButton : MonoBehaviour
 				"to",
 				bgNormalColour,
 				"name",
-				value,
+				tweenName,
 				"time",
-				num,
+				time,
 				"easetype",
 				iTween.EaseType.easeOutQuad,
 				"onupdate",
@@ -108,9 +108,9 @@ public class NewsCloseButton : MonoBehaviour
 				"to",
 				new Color(1f, 1f, 1f, 1f),
 				"name",
-				value,
+				tweenName,
 				"time",
-				num,
+				time,
 				"easetype",
 				iTween.EaseType.easeOutQuad,
 				"onupdate",
@@ -132,7 +132,7 @@ public class NewsCloseButton : MonoBehaviour
 			Start();
 		}
 		float time = 0.3f;
-		string value = "hvr";
+		string tweenName = "hvr";
 		iTween.Stop(_bg.gameObject);
 		if (isOver)
 		{
@@ -143,7 +143,7 @@ public class NewsCloseButton : MonoBehaviour
 				"to",
 				bgHoverColour,
 				"name",
-				value,
+				tweenName,
 				"time",
 				time,
 				"easetype",
@@ -164,7 +164,7 @@ public class NewsCloseButton : MonoBehaviour
 				"to",
 				bgNormalColour,
 				"name",
-				value,
+				tweenName,
 				"time",
 				time,
 				"easetype",
