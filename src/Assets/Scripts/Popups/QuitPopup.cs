@@ -163,32 +163,32 @@ public class QuitPopup : Popup
 		var bg = button.Find("Background");
 		var line = button.Find("Background Line");
 		
-		float color;
+		float alpha;
 		
 		if (isEnabled)
 		{
-			color = 1;
+			alpha = 1;
 			button.GetComponent<Collider>().enabled = true;
 		}
 		else
 		{
-			color = 0.3f;
+			alpha = 0.3f;
 			button.GetComponent<Collider>().enabled = false;
 		}
 		
 		Color col = bg.GetComponent<Renderer>().material.color;
-		col.r -= CLOSE_DELAY;
-		col.g -= CLOSE_DELAY;
-		col.b -= CLOSE_DELAY;
+		col.r -= 0.2f;
+		col.g -= 0.2f;
+		col.b -= 0.2f;
 		bg.GetComponent<Renderer>().material.color = col;
 		
 		col = line.GetComponent<Renderer>().material.color;
-		col.r -= CLOSE_DELAY;
-		col.g -= CLOSE_DELAY;
-		col.b -= CLOSE_DELAY;
+		col.r -= 0.2f;
+		col.g -= 0.2f;
+		col.b -= 0.2f;
 		line.GetComponent<Renderer>().material.color = col;
 		
-		textButton.GetComponent<tk2dTextMesh>().SetTextMeshAlpha(color);
+		textButton.GetComponent<tk2dTextMesh>().SetTextMeshAlpha(alpha);
 	}
 	
 	private void YesClick()
