@@ -515,12 +515,12 @@ public class BudgetPage : Page
 		// other costs (the page's own calculations keep the year's one until its budget is set)
 		if (!isStatic)
 		{
-			List <int> _otherCost = mm.otherCostsIncomesPerYear;
+			List <int> otherCosts = mm.otherCostsIncomesPerYear;
 			
-			if (_otherCost.Count > 0)
+			if (otherCosts.Count > 0)
 			{
-				int otherCostAmount = _otherCost[0];
-				if (_balanceText == null) _otherCost.RemoveAt (0);
+				int otherCostAmount = otherCosts[0];
+				if (_balanceText == null) otherCosts.RemoveAt (0);
 				otherIncome += otherCostAmount;
 			}
 		}
@@ -596,19 +596,19 @@ public class BudgetPage : Page
 		{
 			// update to current tax, load opinion
 			node = MonoSingleton<GuiTextManager>.instance.GetBudgetOpinionNode (_currentIncomeTaxPerc, "income_tax");
-			string e1 = MonoSingleton<GuiTextManager>.instance.GetRandomNodeEntry (node, "body");
+			string body = MonoSingleton<GuiTextManager>.instance.GetRandomNodeEntry (node, "body");
 		
-			if (e1.Length == 0)
+			if (body.Length == 0)
 			{
 				node = MonoSingleton<GuiTextManager>.instance.GetBudgetOpinionNode (_currentBusinessTaxPerc, "business_tax");
-				e1 = MonoSingleton<GuiTextManager>.instance.GetRandomNodeEntry (node, "body");
+				body = MonoSingleton<GuiTextManager>.instance.GetRandomNodeEntry (node, "body");
 
-				if (e1.Length == 0)
+				if (body.Length == 0)
 				{
 					node = MonoSingleton<GuiTextManager>.instance.GetBudgetOpinionNode (_currentMvaTaxPerc, "mva_tax");
-					e1 = MonoSingleton<GuiTextManager>.instance.GetRandomNodeEntry (node, "body");
+					body = MonoSingleton<GuiTextManager>.instance.GetRandomNodeEntry (node, "body");
 					
-					if (e1.Length == 0)
+					if (body.Length == 0)
 					{
 						SetOpinionText (_staticXML, _dynamicXML);
 						_hasTaxOpinion = false;
@@ -637,14 +637,14 @@ public class BudgetPage : Page
 		
 		if (node != null)
 		{
-			string e1 = MonoSingleton<GuiTextManager>.instance.GetRandomNodeEntry (node, "body");
+			string body = MonoSingleton<GuiTextManager>.instance.GetRandomNodeEntry (node, "body");
 			
 			// get opinions
-			if (e1.Length > 0)
+			if (body.Length > 0)
 			{
 				_hasTaxOpinion = true;
 				_bubble.gameObject.SetActive (true);
-				_bubble.Setup (e1);
+				_bubble.Setup (body);
 				string faceState = node.GetValue ("@facestate");
 				_char.SetHappiness (faceState);
 				UpdateColour (Character.CalculateHappinessFromFaceState (faceState, 0, 1));
@@ -671,8 +671,8 @@ public class BudgetPage : Page
 	
 	private void SetupGraphs (int currentPeriod)
 	{
-		int currentYear = currentPeriod - 1;
-		currentYear = (currentYear > 3) ? 3 : currentYear;
+		int currentPeriodIndex = currentPeriod - 1;
+		currentPeriodIndex = (currentPeriodIndex > 3) ? 3 : currentPeriodIndex;
 
 		Transform graph = transform.Find ("Yearly Budgets");
 		string headerText = MonoSingleton<GuiTextManager>.instance.GetBudgetPageXML ().GetValue ("graph.section_title._text");
@@ -723,8 +723,8 @@ public class BudgetPage : Page
 	{
 		if (_btnIncome.enabled) return;
 
-		int currentYear = MonoSingleton<TimeManager>.instance.currentPeriod - 1;
-		currentYear = (currentYear > 3) ? 3 : currentYear;
+		int currentPeriodIndex = MonoSingleton<TimeManager>.instance.currentPeriod - 1;
+		currentPeriodIndex = (currentPeriodIndex > 3) ? 3 : currentPeriodIndex;
 		Transform graph = transform.Find ("Yearly Budgets");
 
 		// longest bar from previous budgets
@@ -756,7 +756,7 @@ public class BudgetPage : Page
 		{
 			Transform period = graph.Find ("Period " + (p+1));
 			
-			if (p <= currentYear)
+			if (p <= currentPeriodIndex)
 			{
 				for (int y = 0; y < 4; y++)
 				{
@@ -774,8 +774,8 @@ public class BudgetPage : Page
 	
 	private void SwitchGraph (List <int> values, bool isMoney)
 	{
-		int currentYear = MonoSingleton<TimeManager>.instance.currentPeriod - 1;
-		currentYear = (currentYear > 3) ? 3 : currentYear;
+		int currentPeriodIndex = MonoSingleton<TimeManager>.instance.currentPeriod - 1;
+		currentPeriodIndex = (currentPeriodIndex > 3) ? 3 : currentPeriodIndex;
 
 		Transform graph = transform.Find ("Yearly Budgets");
 
@@ -797,7 +797,7 @@ public class BudgetPage : Page
 		{
 			Transform period = graph.Find ("Period " + (p+1));
 			
-			if (p <= currentYear)
+			if (p <= currentPeriodIndex)
 			{
 				for (int y = 0; y < 4; y++)
 				{
