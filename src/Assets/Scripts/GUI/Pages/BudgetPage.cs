@@ -699,8 +699,8 @@ public class BudgetPage : Page
 			Transform period = graph.Find ("Period " + (p+1));
 			period.gameObject.SetActive (true);
 			
-			if (p != 0) yearStart += 4;
-			int yearEnd = yearStart + 4 - 1;
+			if (p != 0) yearStart += TimeManager.YEARS_PER_PERIOD;
+			int yearEnd = yearStart + TimeManager.YEARS_PER_PERIOD - 1;
 			
 			// header text
 			string headerVal = headerText.Replace ("#PERIOD#", (p + 1) + "");
@@ -710,7 +710,7 @@ public class BudgetPage : Page
 			headerTextMesh.text = headerVal;
 			headerTextMesh.maxChars = headerVal.Length;
 			
-			for (int y = 0; y < 4; y++)
+			for (int y = 0; y < TimeManager.YEARS_PER_PERIOD; y++)
 			{
 				// setup bars
 				BudgetGraphBar bar = period.Find ("Bar " + (y + 1)).GetComponent <BudgetGraphBar> ();
@@ -758,7 +758,7 @@ public class BudgetPage : Page
 			
 			if (p <= currentPeriodIndex)
 			{
-				for (int y = 0; y < 4; y++)
+				for (int y = 0; y < TimeManager.YEARS_PER_PERIOD; y++)
 				{
 					if (current >= valuesCount) break;
 
@@ -799,7 +799,7 @@ public class BudgetPage : Page
 			
 			if (p <= currentPeriodIndex)
 			{
-				for (int y = 0; y < 4; y++)
+				for (int y = 0; y < TimeManager.YEARS_PER_PERIOD; y++)
 				{
 					if (current >= valuesCount) break;
 					
