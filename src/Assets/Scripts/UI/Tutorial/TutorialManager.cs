@@ -26,21 +26,21 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 		if(!(panel is InfoPopup)) 
 			return;
 
-		string isT = node.GetValue("isTutorial._text");
+		string isTutorialText = node.GetValue("isTutorial._text");
 		bool isTutorial = false;
-		if(isT != null)
-			isTutorial = bool.Parse(isT);
+		if(isTutorialText != null)
+			isTutorial = bool.Parse(isTutorialText);
 
 		if(isTutorial)
 		{
 			//Highlight pos and scale
-			XMLNode tutN = node.GetNode("tutorialData.0");
+			XMLNode tutorialData = node.GetNode("tutorialData.0");
 			Vector3 pos = Vector3.zero;
-			pos.x = float.Parse(tutN.GetValue("highlightPosition.@x"));
-			pos.y = float.Parse(tutN.GetValue("highlightPosition.@y"));
+			pos.x = float.Parse(tutorialData.GetValue("highlightPosition.@x"));
+			pos.y = float.Parse(tutorialData.GetValue("highlightPosition.@y"));
 			Vector2 scale = Vector2.zero;
-			scale.x = float.Parse(tutN.GetValue("highlightScale.@x"));
-			scale.y = float.Parse(tutN.GetValue("highlightScale.@y"));
+			scale.x = float.Parse(tutorialData.GetValue("highlightScale.@x"));
+			scale.y = float.Parse(tutorialData.GetValue("highlightScale.@y"));
 
 			bool isMoving = false;
 
@@ -109,13 +109,13 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 		//Scale highlight to full size
 
 		float t = 0.6f;
-		Hashtable hashParams2 = new Hashtable();
-		hashParams2.Add("x", scale.x);
-		hashParams2.Add("z", scale.y);
-		hashParams2.Add("time", t);
-		hashParams2.Add("easetype", iTween.EaseType.easeOutQuad);
-		hashParams2.Add("oncomplete", "HighlightPulsing");
-		hashParams2.Add("oncompletetarget", gameObject);
+		Hashtable scaleParams = new Hashtable();
+		scaleParams.Add("x", scale.x);
+		scaleParams.Add("z", scale.y);
+		scaleParams.Add("time", t);
+		scaleParams.Add("easetype", iTween.EaseType.easeOutQuad);
+		scaleParams.Add("oncomplete", "HighlightPulsing");
+		scaleParams.Add("oncompletetarget", gameObject);
 
 		if(isMoving)
 		{
@@ -123,19 +123,19 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 		}
 		else if(_highlight.transform.localScale.x != 0)
 		{
-			hashParams2 = new Hashtable();
-			hashParams2.Add("x", 0);
-			hashParams2.Add("z", 0);
-			hashParams2.Add("time", 0.2f);
-			hashParams2.Add("easetype", iTween.EaseType.easeInQuad);
-			hashParams2.Add("oncomplete", "HideHighlightComplete");
-			hashParams2.Add("oncompletetarget", gameObject);
+			scaleParams = new Hashtable();
+			scaleParams.Add("x", 0);
+			scaleParams.Add("z", 0);
+			scaleParams.Add("time", 0.2f);
+			scaleParams.Add("easetype", iTween.EaseType.easeInQuad);
+			scaleParams.Add("oncomplete", "HideHighlightComplete");
+			scaleParams.Add("oncompletetarget", gameObject);
 			
 			List<object> parameters = new List<object>();
 			parameters.Add(pos);
 			parameters.Add(scale);
 			parameters.Add(isMoving);
-			hashParams2.Add("oncompleteparams", parameters);
+			scaleParams.Add("oncompleteparams", parameters);
 		}
 		else
 		{
@@ -143,7 +143,7 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 			_highlight.transform.localPosition = pos;
 		}
 
-		iTween.ScaleTo(_highlight, hashParams2);
+		iTween.ScaleTo(_highlight, scaleParams);
 	}
 
 	public void HideHighlight()
@@ -267,15 +267,15 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 			_highlight.transform.localPosition = pos;
 		}
 
-		Hashtable hashParams2 = new Hashtable();
-		hashParams2.Add("x", scale.x);
-		hashParams2.Add("z", scale.y);
-		hashParams2.Add("time", 0.6f);
-		hashParams2.Add("easetype", iTween.EaseType.easeOutQuad);
-		hashParams2.Add("oncomplete", "HighlightPulsing");
-		hashParams2.Add("oncompletetarget", gameObject);
+		Hashtable scaleParams = new Hashtable();
+		scaleParams.Add("x", scale.x);
+		scaleParams.Add("z", scale.y);
+		scaleParams.Add("time", 0.6f);
+		scaleParams.Add("easetype", iTween.EaseType.easeOutQuad);
+		scaleParams.Add("oncomplete", "HighlightPulsing");
+		scaleParams.Add("oncompletetarget", gameObject);
 		
-		iTween.ScaleTo(_highlight, hashParams2);
+		iTween.ScaleTo(_highlight, scaleParams);
 	}
 
 	private void HighlightPulsing()
