@@ -44,7 +44,7 @@ public class Page : MonoBehaviour
         iTween.Stop(gameObject);
         Vector3 position = transform.localPosition;
         position.y = _destinationY;
-        position.z = -2500;
+        position.z = GuiManager.GUI_PAGE_DEPTH;
 
         iTween.MoveTo(gameObject, iTween.Hash("position", position, "time", animSpeedOpen, "delay", delay, "easetype", iTween.EaseType.easeOutExpo, 
             "oncomplete", "OpenComplete"));
@@ -57,7 +57,7 @@ public class Page : MonoBehaviour
         iTween.Stop(gameObject);
         Vector3 position = transform.localPosition;
         position.y = _destinationY-1536f;
-        position.z = -2500;
+        position.z = GuiManager.GUI_PAGE_DEPTH;
 
         iTween.MoveTo(gameObject, iTween.Hash("position", position, "time", animSpeedClose, "delay", delay, "easetype", iTween.EaseType.easeInExpo,
             "oncomplete", "CloseComplete"));
