@@ -189,7 +189,7 @@ public class Popup : MonoBehaviour
 		_title.text = title;
 		_title.maxChars = title.Length;
 		Bounds bounds = _title.GetEstimatedMeshBoundsForString(title);
-		_titleHeight = (int)Mathf.CeilToInt(bounds.size.y);
+		_titleHeight = Mathf.CeilToInt(bounds.size.y);
 
 		// setup title shadow
 		_titleShadow.text = title;
@@ -200,7 +200,7 @@ public class Popup : MonoBehaviour
 		_body.text = body;
 		_body.maxChars = body.Length;
 		bounds = _body.GetEstimatedMeshBoundsForString(body);
-		_bodyHeight = (int)Mathf.CeilToInt(bounds.size.y);
+		_bodyHeight = Mathf.CeilToInt(bounds.size.y);
 	}
 	
 	protected void SetupImage(XMLNode node)
