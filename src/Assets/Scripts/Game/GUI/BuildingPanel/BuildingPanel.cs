@@ -153,7 +153,7 @@ public class BuildingPanel : Panel {
         UpdateMoneyButtonData(BTN_MAINTENANCE, isActive, true, BuildingConfig.instance.GetMaintenanceCost(_currentLevel));
 
         // Upgrade Button
-        isActive = _currentLevel < 3 ? true : false;
+        isActive = _currentLevel < BuildingConfig.LEVEL_MAX ? true : false;
         int moneyValue = -1;
         if (isActive)
         {
@@ -281,7 +281,7 @@ public class BuildingPanel : Panel {
     {
         if (!_isButtonsActive) return;
 
-        bool isActive = _currentLevel < 3 ? true : false;
+        bool isActive = _currentLevel < BuildingConfig.LEVEL_MAX ? true : false;
         int moneyValue = 0;
         if (isActive)
         {
