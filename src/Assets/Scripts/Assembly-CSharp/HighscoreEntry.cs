@@ -48,17 +48,17 @@ public class HighscoreEntry : MonoBehaviour
 		Transform bg = transform.Find("Background");
 		bg.GetComponent<Renderer>().material = material;
 
-		tk2dTextMesh textRank = transform.Find("Text Rank").GetComponent<tk2dTextMesh>();
-		textRank.text = rank + ".";
-		textRank.maxChars = textRank.text.Length;
+		tk2dTextMesh textMesh = transform.Find("Text Rank").GetComponent<tk2dTextMesh>();
+		textMesh.text = rank + ".";
+		textMesh.maxChars = textMesh.text.Length;
 
-		textRank = transform.Find("Text Name").GetComponent<tk2dTextMesh>();
-		textRank.text = name;
-		textRank.maxChars = textRank.text.Length;
+		textMesh = transform.Find("Text Name").GetComponent<tk2dTextMesh>();
+		textMesh.text = name;
+		textMesh.maxChars = textMesh.text.Length;
 
-		textRank = transform.Find("Text Score").GetComponent<tk2dTextMesh>();
-		textRank.text = BudgetGraphBar.IntegerToString(score);
-		textRank.maxChars = textRank.text.Length;
+		textMesh = transform.Find("Text Score").GetComponent<tk2dTextMesh>();
+		textMesh.text = BudgetGraphBar.IntegerToString(score);
+		textMesh.maxChars = textMesh.text.Length;
 
 		Vector3 pos = Vector3.zero;
 		pos.y = startY - index * height;
