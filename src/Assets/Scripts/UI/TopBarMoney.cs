@@ -52,12 +52,12 @@ public class TopBarMoney : MonoBehaviour
 		_moneyTextShadow.text = value;
 
 		Bounds bounds = _moneyText.GetEstimatedMeshBoundsForString(_moneyText.text);
-		float mutli = bounds.size.x / _textOrgScale.x; 
+		float multiplier = bounds.size.x / _textOrgScale.x; 
 		Vector3 newScale = _bgOrgScale;
-		newScale.x *= mutli;
+		newScale.x *= multiplier;
 		_background.localScale = newScale;
 
-		_backgroundShadow.transform.localScale = new Vector3(mutli, 1, 1);
+		_backgroundShadow.transform.localScale = new Vector3(multiplier, 1, 1);
 	}
 
 	public void UpdateMoney(int value)
