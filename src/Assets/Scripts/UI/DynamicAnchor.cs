@@ -61,26 +61,26 @@ public class DynamicAnchor : MonoBehaviour
 			Start();
 
 		_currentScale = transform.localScale;
-		float n;
+		float ratio;
 
 		if(AnchorPoint == AnchorPoints.Left)
 		{
-			n = _currentScale.x / _contScale.x;
+			ratio = _currentScale.x / _contScale.x;
 			Vector3 pos = transform.localPosition;
-			pos.x = _contPosition.x - (_contScale.x * (1 - n) * 0.5f);
+			pos.x = _contPosition.x - (_contScale.x * (1 - ratio) * 0.5f);
 			transform.localPosition = pos;
 		}
 		else if(AnchorPoint == AnchorPoints.Bottom) //3rd panel x,z rotation
 		{
-			float ss = _contScale.y;
-			n = _currentScale.y / ss;
+			float containerSize = _contScale.y;
+			ratio = _currentScale.y / containerSize;
 			if(isRotatedPlane)
 			{
-				ss = _contScale.z;
-				n = _currentScale.z / ss;
+				containerSize = _contScale.z;
+				ratio = _currentScale.z / containerSize;
 			}
 			Vector3 pos = transform.localPosition;
-			pos.y = _contPosition.y - (ss * (1 - n) * 0.5f);
+			pos.y = _contPosition.y - (containerSize * (1 - ratio) * 0.5f);
 			transform.localPosition = pos;
 		}
 	}
