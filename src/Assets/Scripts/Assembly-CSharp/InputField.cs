@@ -71,8 +71,7 @@ public class InputField : MonoBehaviour
 		if (_xmlText != null)
 		{
 			_defaultLabel = _xmlText.value.ToUpper();
-			string defaultText = _defaultLabel;
-			_nguiInput.defaultText = _nguiInput.value = defaultText;
+			_nguiInput.defaultText = _nguiInput.value = _defaultLabel;
 		}
 		
 		// Setup NGUI limits
