@@ -19,8 +19,7 @@ public class ScrollPage : MonoBehaviour {
     void Start ()
     {
         _contentTab1 = transform.Find("Scroll Content/Content Tab 1");
-        Tab t = _contentTab1.GetComponent<Tab>();
-        t.Init();
+        _contentTab1.GetComponent<Tab>().Init();
         Transform sizeTrans = _contentTab1.Find("Size");
         _tab1ContentHeight = sizeTrans.localScale.z;
         sizeTrans.gameObject.SetActive(false);
