@@ -344,8 +344,8 @@ public class GameCompletePage : Page
 		Transform holder = transform.Find("Highscore");
 		GameObject obj = Instantiate(highscoreEntry) as GameObject;
 		obj.transform.parent = holder;
-		HighscoreEntry e = obj.GetComponent<HighscoreEntry>();
-		float startY = ((entries + 1) * e.height) * 0.5f;
+		HighscoreEntry entry = obj.GetComponent<HighscoreEntry>();
+		float startY = ((entries + 1) * entry.height) * 0.5f;
 		for(int i = 0; i < total; i++)
 		{
 			XMLNode node = (XMLNode)topTen[i];
@@ -354,10 +354,10 @@ public class GameCompletePage : Page
 			{
 				obj = Instantiate(highscoreEntry) as GameObject;
 				obj.transform.parent = holder;
-				e = obj.GetComponent<HighscoreEntry>();
+				entry = obj.GetComponent<HighscoreEntry>();
 			}
 
-			e.Setup(node, i, startY);
+			entry.Setup(node, i, startY);
 		}
 
 		int extra = 0;
@@ -378,10 +378,10 @@ public class GameCompletePage : Page
 
 			obj = Instantiate(highscoreEntry) as GameObject;
 			obj.transform.parent = holder;
-			e = obj.GetComponent<HighscoreEntry>();
+			entry = obj.GetComponent<HighscoreEntry>();
 
 			int index = total + i + extra;
-			e.Setup(node, index, startY);
+			entry.Setup(node, index, startY);
 		}
 
 		holder.gameObject.SetActive(true);
