@@ -303,7 +303,7 @@ public class InfoPopup : Popup
 		}
 		if (_btnHeight > 0)
 		{
-			height += _btnHeight + BODY_BUTTON_BUFFER;
+			height += _btnHeight + BUTTON_BUTTOM_BUFFER;
 		}
 		Vector3 localScale = _bgPanel.localScale;
 		localScale.z = height;
